@@ -225,15 +225,12 @@ namespace OBREZA.JobServer.Api
         internal ExecuteHistoryDtoForView ToHistory() => new ExecuteHistoryDtoForView
         {
             SessionGuid = Guid,
-            DefinitionId = DefinitionId,
-            JobName = JobName,
             TriggerType = TriggerType.Manual,
             SubmitDate = QueuedDate,
             StartDate = StartDate,
             EndDate = EndDate,
             Status = Status,
             Outcome = Outcome,
-            Message = Message,
             StartedBy = StartedBy,
             IPAddress = "127.0.0.1",
         };

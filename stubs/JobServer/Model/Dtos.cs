@@ -192,15 +192,12 @@ namespace OBREZA.JobServer.Model
     public class ExecuteHistoryDtoForView
     {
         public Guid SessionGuid { get; set; }
-        public long? DefinitionId { get; set; }
-        public string JobName { get; set; }
         public TriggerType TriggerType { get; set; }
         public DateTime? SubmitDate { get; set; }
         public DateTime? StartDate { get; set; }
         public DateTime? EndDate { get; set; }
         public ExecutionStatus Status { get; set; }
         public ExecutionOutcome Outcome { get; set; }
-        public string Message { get; set; }
         public string StartedBy { get; set; }
         public string IPAddress { get; set; }
     }

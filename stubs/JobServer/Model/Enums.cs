@@ -61,7 +61,6 @@ namespace OBREZA.JobServer.Model
     public enum TriggerType
     {
         Manual,
-        ApplicationScheduled,
-        Module
+        ApplicationScheduled
     }
 }
