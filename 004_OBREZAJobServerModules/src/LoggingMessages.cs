@@ -14,6 +14,10 @@ namespace OBREZA.JobServer.Modules
         /// </summary>
         public const string ActivityDetails = "Activity Details";
         /// <summary>
+        /// "Assembly Information"
+        /// </summary>
+        public const string AssemblyInfo = "Assembly Information";
+        /// <summary>
         /// "Bad or missing parameter"
         /// </summary>
         public const string BadParameter = "Bad or missing parameter";
@@ -29,6 +33,10 @@ namespace OBREZA.JobServer.Modules
         /// "Filter Details"
         /// </summary>
         public const string FilterDetails = "Filter Details";
+        /// <summary>
+        /// "Parameters"
+        /// </summary>
+        public const string Parameters = "Parameters";
         /// <summary>
         /// "Processing failure"
         /// </summary>

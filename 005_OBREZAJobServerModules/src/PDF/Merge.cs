@@ -157,6 +157,7 @@ namespace OBREZA.JobServer.Modules.PDF
                   // were already added.
                   AppendPdf(outputDoc, file, OpenPassword);
                   filesMerged++;
+                  fileGroups.AddFile(file, group.Path);
                 }
                 catch (Exception ex)
                 {
@@ -187,7 +188,7 @@ namespace OBREZA.JobServer.Modules.PDF
             outputDoc = null;
           }
         }
-        // Set from the empty default group, not the groups read from FileSource.
+        // Set from the files that were merged.
         FileList = fileGroups.ToJsonList();
         
         if (_processHasBeenAskedToStop)
