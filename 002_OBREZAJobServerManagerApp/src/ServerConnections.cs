@@ -328,13 +328,13 @@ namespace OBREZA.JobServer.Manager.App
             // passed in object ...
             newJob.Name += " - Copy";
             // An id of 0 plus newJob opens a new, unsaved record prefilled from the copy.
-            frmMain.LaunchMDI<frmJobDefinition>(jobServer, () => new frmJobDefinition(jobServer, 0, null, newJob), focusOnAlreadyOpened: false);
+            frmMain.LaunchMDI<frmJobDefinition>(jobServer, () => new frmJobDefinition(jobServer, 0, null, newJob), forceNewForm: true);
         }
 
         public void EditJobDefinition(Api.JobServer jobServer, long id)
         {
             // The JobUniqueIdentifier lets an editor already open for this job be found.
-            frmMain.LaunchMDI<frmJobDefinition>(jobServer, () => new frmJobDefinition(jobServer, id), new JobUniqueIdentifier(jobServer, id), focusOnAlreadyOpened: false);
+            frmMain.LaunchMDI<frmJobDefinition>(jobServer, () => new frmJobDefinition(jobServer, id), new JobUniqueIdentifier(jobServer, id));
         }
 
         internal void EnableDisableJob(Api.JobServer jobServer, long id, bool enable)

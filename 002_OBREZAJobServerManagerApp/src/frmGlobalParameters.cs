@@ -33,7 +33,7 @@ namespace OBREZA.JobServer.Manager.App
             new GridColumnSpec(typeof(string), "Symbol", "Name", null, true, false, width: 200),
             new GridColumnSpec(typeof(string), "Value", "Value", width: 300),
             new GridColumnSpec(typeof(string), "Description", "Description", width: null,
-                fillMode: DataGridViewAutoSizeColumnMode.Fill),
+                autoSizeMode: DataGridViewAutoSizeColumnMode.Fill),
         };
 
         #endregion

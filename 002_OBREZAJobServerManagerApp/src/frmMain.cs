@@ -1071,7 +1071,7 @@ namespace OBREZA.JobServer.Manager.App
                         if(dlg == DialogResult.Yes)
                         {
                             LaunchMDI<frmJobDefinition>(jobServer,
-                            () => new frmJobDefinition(jobServer, jobOnServer.Id, null, dataImportJob: job), null,true);
+                            () => new frmJobDefinition(jobServer, jobOnServer.Id, null, incomingAddJob: job), null,true);
                             return;
                         }
 
@@ -1086,7 +1086,7 @@ namespace OBREZA.JobServer.Manager.App
 
                 // Job id 0 opens the editor for a new definition holding the imported data.
                 LaunchMDI<frmJobDefinition>(jobServer,
-                    () => new frmJobDefinition(jobServer, 0, null, dataImportJob: job), null, true);
+                    () => new frmJobDefinition(jobServer, 0, null, incomingAddJob: job), null, true);
             }
             catch (Exception ex)
             {
