@@ -80,7 +80,8 @@ namespace OBREZA.JobServer.Api
                 {
                     foreach (var g in _s.Globals) symbols[g.Symbol] = g.Value;
                 }
-                foreach (var p in _job.Parameters) symbols[p.Name] = p.Value;
+                var context = new Dictionary<string, string> { ["JobName"] = JobName, ["SessionGuid"] = Guid.ToString() };
+                foreach (var p in _job.Parameters) symbols[p.Name] = JobMacros.Expand(p.Value, DateTime.Now, context, symbols);
                 foreach (var step in _job.Steps.Where(x => x.IsEnabled).OrderBy(x => x.StepNumber))
                 {
                     if (!RunStep(step, symbols)) break;
