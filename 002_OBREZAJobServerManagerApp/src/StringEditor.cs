@@ -67,16 +67,16 @@ namespace OBREZA.JobServer.Manager.App
                         textBox.SelectionStart = pos + insertText.Length;
                     })));
             }
-            // Caret position is relative to the focused text box, so the menu opens at the caret.
-            GetCaretPos(out POINT p);
+            // The caret's position in the text box, so the menu opens at the caret.
+            var p = textBox.GetPositionFromCharIndex(textBox.SelectionStart);
 
             menu.Show(textBox, new drawing.Point(p.X, p.Y));
             return true;
         }
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // KeyValue 51 is the '3' key, so Ctrl+3 opens the macro menu.
-            if (e.KeyValue == 51 && e.Control) InsertMacro(this);
+            // Ctrl+3 opens the macro menu.
+            if (e.KeyCode == Keys.D3 && e.Control) InsertMacro(this);
         }
         protected override void OnEnter(EventArgs e)
         {
@@ -175,14 +175,6 @@ namespace OBREZA.JobServer.Manager.App
                 _editor.Focus();
             }
         }
-        struct POINT
-        {
-            public int X;
-            public int Y;
-        }
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
-        static extern bool GetCaretPos(out POINT lpPoint);
-
         private void _editor_KeyDown(object s, KeyEventArgs ke)
         {
             if (ke.KeyCode == Keys.Tab)
@@ -201,11 +193,12 @@ namespace OBREZA.JobServer.Manager.App
                         Control controlToFocus = null;
                         foreach (Control c in ((SplitContainer)((SplitterPanel)this.Parent.Parent).Parent).Panel2.Controls)
                         {
-                            if (controlToFocus == null)
-                                controlToFocus = c;
-                            else
                             if (c == this.Parent)
+                            {
+                                if (controlToFocus == null)
+                                    controlToFocus = c;
                                 break;
+                            }
                             controlToFocus = c;
                         }
                         if (controlToFocus != null)
@@ -273,7 +266,7 @@ namespace OBREZA.JobServer.Manager.App
 
                     // Fix cursor position
                     _editor.SelectionStart = start;
-            } else if (ke.Control && ke.KeyValue == 51 )
+            } else if (ke.Control && ke.KeyCode == Keys.D3)
             {
                 // Here s is the pop-up editor, so the macro goes into the pop-up.
                 InsertMacro(s as TextBox); // Ctrl-#
@@ -357,8 +350,9 @@ namespace OBREZA.JobServer.Manager.App
             // Text is assigned before _parameterDef, so OnTextChanged returns early and loading a
             // value never opens the pop-up.
             this.Text = value;
-            Multiline = true;
             _parameterDef = parameterDef;
+            // A multiline box would show a password in clear text.
+            Multiline = !_parameterDef.IsPassword;
             if (_parameterDef.IsPassword) PasswordChar = '*';
             _macros  = macros;
         }
