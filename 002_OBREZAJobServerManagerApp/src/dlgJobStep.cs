@@ -19,6 +19,7 @@ namespace OBREZA.JobServer.Manager.App
         private readonly List<ModuleDtoForView> _modules;
         private readonly ILookup<string, string> _connections;
         private readonly List<MacroDescriptionDtoForView> _macros;
+        private ModuleDtoForView _shownModule;
 
         private ComboBox cboModule;
         private TextBox txtName;
@@ -79,10 +80,12 @@ namespace OBREZA.JobServer.Manager.App
             // defaults.
             pnlParameters.ShowParameters(module.ParameterDefs.Where(x => x.IsInput), module.Id == _step.ExecutionModuleId ? _step.Parameters : null, _macros, _connections, false);
 
-            if (string.IsNullOrWhiteSpace(txtName.Text))
+            // A step named after its module is named after the new one.
+            if (string.IsNullOrWhiteSpace(txtName.Text) || txtName.Text == _shownModule?.Caption)
             {
                 txtName.Text = module.Caption;
             }
+            _shownModule = module;
         }
 
         protected override bool Accept()

@@ -1523,10 +1523,11 @@ namespace OBREZA.JobServer.Manager.App
         {
             base.OnResize(e);
 
-            // With the stats panel hidden for new jobs, the step section moves up into its place
-            // and is resized. STATS_LOOKBACK_DAYS (30) is subtracted here as a width margin; a
-            // form 1028 wide and 714 high with the panel at y=367 gives 998 by 308.
-            if (!pnlRunStats.Visible)
+            // For a new job the stats panel is hidden, and the step section moves up into its
+            // place and is resized. STATS_LOOKBACK_DAYS (30) is subtracted here as a width margin;
+            // a form 1028 wide and 714 high with the panel at y=367 gives 998 by 308. The panel's
+            // Visible is false for an edited job too until the form shows, so the model decides.
+            if (_editModel != null && !_isEditMode)
             {
                 pnlBottomSection.Location = pnlRunStats.Location;
 

@@ -90,6 +90,8 @@ namespace OBREZA.JobServer.Manager.App
 			Font monoFont = new Font("Consolas", 11f, FontStyle.Regular);
 
 			gridMain.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+			// As high as the other grids' rows: Mono draws no text in a row lower than its font.
+			gridMain.RowTemplate.Height = 26;
 			gridMain.AutoGenerateColumns = false;
 
 			// Add enabled, icon column
