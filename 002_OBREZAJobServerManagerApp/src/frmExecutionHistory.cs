@@ -78,7 +78,7 @@ namespace OBREZA.JobServer.Manager.App
 
 		private readonly GridColumnSpec[] _columnSpecs = new GridColumnSpec[]
 			{
-				new GridColumnSpec(typeof(string), nameof(ExecuteHistoryDtoForUI.IsTriggered), string.Empty, width: 40,  defaultContentAlignment: DataGridViewContentAlignment.MiddleCenter, toolTipText: "Was the job triggered or manually executed?" ),
+				new GridColumnSpec(typeof(string), nameof(ExecuteHistoryDtoForUI.IsTriggered), string.Empty, width: 40,  alignment: DataGridViewContentAlignment.MiddleCenter, toolTipText: "Was the job triggered or manually executed?" ),
 				new GridColumnSpec(typeof(string), nameof(ExecuteHistoryDtoForUI.SubmitDate), "Started", width: 160 ),
 				new GridColumnSpec(typeof(string), nameof(ExecuteHistoryDtoForUI.EndDate), "Ended", width: 160 ),
 				new GridColumnSpec(typeof(string), nameof(ExecuteHistoryDtoForUI.ElapsedTime), "Elapsed", width: 130 ),

@@ -20,7 +20,7 @@ namespace OBREZA.JobServer.Manager.App
 	[SuppressMessage("ReSharper", "UnusedMember.Local")]
 	public class frmJobLog : FormBase
 	{
-		public frmJobLog(JobServer js, string jobName = null, ExecuteHistoryDtoForUI historyDto = null)
+		public frmJobLog(Api.JobServer js, string jobName = null, ExecuteHistoryDtoForUI historyDto = null)
 			: base(js)
 		{
 			_filterTake = 500;
@@ -31,7 +31,7 @@ namespace OBREZA.JobServer.Manager.App
 			// Saved widths replace these in OnActivated.
 			_columnSpecs = new[] {   // Width over-ridden for some columns below
 										new GridColumnSpec(typeof(string), "EntryDate", "Date", width: 160) {AutoSizeMode = null},
-										new GridColumnSpec(typeof(string), "Level", "", align: DataGridViewContentAlignment.MiddleCenter, width: 30) {AutoSizeMode = null},
+										new GridColumnSpec(typeof(string), "Level", "", alignment: DataGridViewContentAlignment.MiddleCenter, width: 30) {AutoSizeMode = null},
 										new GridColumnSpec(typeof(string), "EntryType", "Type", width: 200) {AutoSizeMode = null},
 										new GridColumnSpec(typeof(string), "DefinitionName", "Job", width: 200),
 										new GridColumnSpec(typeof(string), "StepName", "Step", width: 200),

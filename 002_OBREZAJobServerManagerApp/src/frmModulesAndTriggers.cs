@@ -15,9 +15,9 @@ namespace OBREZA.JobServer.Manager.App
 
         readonly GridColumnSpec[] _columnSpecs = new GridColumnSpec[]
         {
-            new GridColumnSpec(typeof(String), "Type", "Type", null, true, columnWidth: 80),
-            new GridColumnSpec(typeof(String), "JobsUsedBy", "Jobs Used By", columnWidth: 125),
-            new GridColumnSpec(typeof(String), "Name", "Name", columnWidth: 225),
+            new GridColumnSpec(typeof(String), "Type", "Type", null, true, width: 80),
+            new GridColumnSpec(typeof(String), "JobsUsedBy", "Jobs Used By", width: 125),
+            new GridColumnSpec(typeof(String), "Name", "Name", width: 225),
             new GridColumnSpec(typeof(String), "Description", "Description", autoSizeMode: DataGridViewAutoSizeColumnMode.Fill)
         };
 

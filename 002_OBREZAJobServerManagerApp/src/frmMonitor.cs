@@ -790,21 +790,25 @@ namespace OBREZA.JobServer.Manager.App
         }
 
         // Grid stuff
+        /// <summary>
+        /// The grid makes a column for each property in this order, so the columns of
+        /// _columnSpecs come first and in its order: column 1 is the Job.
+        /// </summary>
         public class MySession
         {
-            public OBREZA.JobServer.Model.SessionDto SessionDto { get; set; }
-            public string SessionGuid { get; set; }
             public JobStatusAndOutcome StatusAndOutcome { get; set; }
-            public TriggerType TriggerType { get; set; }
             public string JobName { get; set; }
-            public string StepName { get; set; }
-            public string StepXofY { get; set; }
             public string ModuleName { get; set; }
+            public string StepXofY { get; set; }
             public DateTime? QueuedDate { get; set; }
             public DateTime? StartDate { get; set; }
-            public DateTime? EndDate { get; set; }
             public TimeSpan? ElapsedTime { get; set; }
             public string Message { get; set; }
+            public OBREZA.JobServer.Model.SessionDto SessionDto { get; set; }
+            public string SessionGuid { get; set; }
+            public TriggerType TriggerType { get; set; }
+            public string StepName { get; set; }
+            public DateTime? EndDate { get; set; }
 
             public ExecutionStatus Status { get; set; }
             public ExecutionOutcome Outcome { get; set; }
@@ -904,7 +908,7 @@ namespace OBREZA.JobServer.Manager.App
                 EndDate = session.EndDate?.ToString("yyyy-MM-dd HH:mm:ss") ?? string.Empty,
                 Dto = new ExecuteHistoryDtoForView { SessionGuid = sessionGuid }
             };
-            main.LaunchMDI<frmJobLog>(_jobServer, () => new frmJobLog(_jobServer, session.JobName, ud));
+            main.LaunchMDI<frmJobLog>(_jobServer, () => new frmJobLog(_jobServer, session.JobName, ud), sessionGuid);
         }
         private void tsbRefresh_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
@@ -1231,6 +1235,7 @@ namespace OBREZA.JobServer.Manager.App
             this.gridMain.Name = "gridMain";
             this.gridMain.RowHeadersVisible = false;
             this.gridMain.RowHeadersWidth = 62;
+            this.gridMain.RowTemplate.Height = 28;
             this.gridMain.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.gridMain.Size = new System.Drawing.Size(1387, 557);
             this.gridMain.TabIndex = 24;
