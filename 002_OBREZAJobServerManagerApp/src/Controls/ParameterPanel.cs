@@ -100,6 +100,12 @@ namespace OBREZA.JobServer.Manager.App.Controls
             _split.Height = y;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) _toolTip.Dispose();
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// The values now in the editors, one per parameter shown.
         /// </summary>
