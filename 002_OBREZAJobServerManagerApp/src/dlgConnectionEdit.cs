@@ -12,7 +12,7 @@ namespace OBREZA.JobServer.Manager.App
 	/// text starts from its type's template; switching the type keeps what was typed for each
 	/// type, so switching back restores it. A name already used by another connection is refused.
 	/// </summary>
-	public class dlgConnectionEdit : Forms.DialogBase
+	public class dlgConnectionEdit : EntityEditDialog
 	{
 		private readonly List<ConnectionDtoForView> _all;
 		private readonly ConnectionDtoForView _edit;
@@ -27,7 +27,7 @@ namespace OBREZA.JobServer.Manager.App
 		public override string FormEntityCaption => "Connection";
 
 		public dlgConnectionEdit(Api.JobServer js, List<ConnectionDtoForView> all, ConnectionDtoForView edit)
-			: base(js)
+			: base(js, edit == null)
 		{
 			_all = all ?? new List<ConnectionDtoForView>();
 			_edit = edit;
@@ -93,43 +93,27 @@ namespace OBREZA.JobServer.Manager.App
 
 		protected override bool Accept()
 		{
-			var name = txtName.Text.Trim();
-			var error = _shownType == null ? "Please choose the type of the connection."
-				: name.Length == 0 ? "Please enter a name."
-				: _all.Any(x => x.Id != _edit?.Id && string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase)) ? $"A connection named \"{name}\" already exists."
-				: null;
-			if (error != null)
+			if (_shownType == null)
 			{
-				Utils.ShowError(error, Text);
+				Utils.ShowError("Please choose the type of the connection.", Text);
 				return false;
 			}
 
+			var name = txtName.Text.Trim();
 			var dto = new ConnectionDtoForView
 			{
 				Id = _edit?.Id ?? 0, Name = name, Description = txtDescription.Text, ConnectionTypeId = _shownType.Id,
 				ConnectionTypeCaption = _shownType.Caption, Value = txtValue.Text
 			};
-			try
-			{
-				if (_edit == null)
-					dto.Id = _jobServer.Connections.Add(dto);
-				else
-					_jobServer.Connections.Update(dto);
-			}
-			catch (ArgumentException ex)
-			{
-				// The server refuses the name too, also one taken by an entry that the given list lacks.
-				Utils.ShowError(ex.Message, Text);
+			var taken = _all.Any(x => x.Id != dto.Id && string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+			if (!Save(name, taken, () =>
+				{
+					if (Adding)
+						dto.Id = _jobServer.Connections.Add(dto);
+					else
+						_jobServer.Connections.Update(dto);
+				}))
 				return false;
-			}
-			catch (Exception ex)
-			{
-				if (!ex.Handle(this, _edit == null ? ExAction.Add : ExAction.Edit, FormEntityCaption, name))
-					throw;
-				if (EncounteredFatalError)
-					Close();
-				return false;
-			}
 
 			ResultDto = dto;
 			return true;

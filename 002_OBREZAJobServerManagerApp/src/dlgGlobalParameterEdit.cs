@@ -10,7 +10,7 @@ namespace OBREZA.JobServer.Manager.App
 	/// Adds a global parameter, or edits the one given, and saves it on the server. A name that
 	/// another parameter of the list already uses is refused.
 	/// </summary>
-	public class dlgGlobalParameterEdit : Forms.DialogBase
+	public class dlgGlobalParameterEdit : EntityEditDialog
 	{
 		private readonly List<GlobalDtoForView> _all;
 		private readonly GlobalDtoForView _edit;
@@ -23,7 +23,7 @@ namespace OBREZA.JobServer.Manager.App
 		public override string FormEntityCaption => "Global Parameter";
 
 		public dlgGlobalParameterEdit(Api.JobServer js, List<GlobalDtoForView> all, GlobalDtoForView edit = null)
-			: base(js)
+			: base(js, edit == null)
 		{
 			_all = all ?? new List<GlobalDtoForView>();
 			_edit = edit;
@@ -48,36 +48,17 @@ namespace OBREZA.JobServer.Manager.App
 		protected override bool Accept()
 		{
 			var name = txtName.Text.Trim();
-			var error = name.Length == 0 ? "Please enter a name."
-				: _all.Any(x => x.Id != _edit?.Id && string.Equals(x.Symbol, name, StringComparison.OrdinalIgnoreCase)) ? $"A global parameter named \"{name}\" already exists."
-				: null;
-			if (error != null)
-			{
-				Utils.ShowError(error, Text);
-				txtName.Focus();
-				return false;
-			}
-
 			var dto = new GlobalDtoForView {Id = _edit?.Id ?? 0, Symbol = name, Value = txtValue.Text, Description = txtDescription.Text};
-			try
+			var taken = _all.Any(x => x.Id != dto.Id && string.Equals(x.Symbol, name, StringComparison.OrdinalIgnoreCase));
+			if (!Save(name, taken, () =>
+				{
+					if (Adding)
+						dto.Id = _jobServer.Globals.Add(dto);
+					else
+						_jobServer.Globals.Update(dto);
+				}))
 			{
-				if (_edit == null)
-					dto.Id = _jobServer.Globals.Add(dto);
-				else
-					_jobServer.Globals.Update(dto);
-			}
-			catch (ArgumentException ex)
-			{
-				// The server refuses the name too, also one taken by an entry that the given list lacks.
-				Utils.ShowError(ex.Message, Text);
-				return false;
-			}
-			catch (Exception ex)
-			{
-				if (!ex.Handle(this, _edit == null ? ExAction.Add : ExAction.Edit, FormEntityCaption, name))
-					throw;
-				if (EncounteredFatalError)
-					Close();
+				txtName.Focus();
 				return false;
 			}
 
