@@ -54,6 +54,9 @@ namespace OBREZA.JobServer.Manager.App.Forms
         protected void SetClientSize(int width, int height)
         {
             ClientSize = new Size(width, height);
+            // The buttons come last in the tab order, so the dialog opens in its first field.
+            btnOk.TabIndex = Controls.Count;
+            btnCancel.TabIndex = Controls.Count + 1;
             btnCancel.Location = new Point(width - btnCancel.Width - 12, height - btnCancel.Height - 12);
             btnOk.Location = new Point(btnCancel.Left - btnOk.Width - 8, btnCancel.Top);
         }

@@ -37,7 +37,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
             txtFrom = AddTextBox("txtFrom", 150, 75, 318);
             AddLabel("Send to:", 12, 108);
             txtTo = AddTextBox("txtTo", 150, 105, 318);
-            AddLabel("Separate several addresses with \";\". Leave the server empty to send no mail.", 12, 138);
+            AddLabel("Separate addresses with \";\". Without a server no mail is sent.", 12, 138);
             SetClientSize(480, 210);
 
             try

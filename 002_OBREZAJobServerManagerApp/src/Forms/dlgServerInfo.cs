@@ -23,6 +23,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
                 Size = new Size(456, 190),
                 Multiline = true,
                 ReadOnly = true,
+                TabStop = false,
                 ScrollBars = ScrollBars.Vertical,
                 Font = new Font("Consolas", 10F)
             };
