@@ -21,10 +21,14 @@ namespace OBREZA.JobServer.Manager.App
         protected ServerInfoEx _serverInfo;
 
         /// <summary>
-        /// False while the derived OnLoad and the first OnActivated run; true from the end of the
-        /// first activation on.
+        /// False while the derived OnLoad and the first OnActivated after it run; true from the
+        /// end of that activation on.
         /// </summary>
         protected bool _formHasFinishedLoading;
+
+        private bool _loaded;
+
+        private bool _activatedBeforeLoad;
 
         private string _windowTitle;
 
@@ -162,6 +166,7 @@ namespace OBREZA.JobServer.Manager.App
 
         protected override void OnLoad(EventArgs e)
         {
+            _loaded = true;
             base.OnLoad(e);
             ApplyWindowTitle();
         }
@@ -169,7 +174,27 @@ namespace OBREZA.JobServer.Manager.App
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);
-            _formHasFinishedLoading = true;
+            if (_loaded)
+            {
+                _formHasFinishedLoading = true;
+            }
+            else
+            {
+                _activatedBeforeLoad = true;
+            }
+        }
+
+        /// <summary>
+        /// Mono activates a maximized MDI child before loading it; that activation is repeated
+        /// once the form has loaded, so the first activation always finds the form loaded.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (_activatedBeforeLoad && !_formHasFinishedLoading)
+            {
+                OnActivated(EventArgs.Empty);
+            }
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

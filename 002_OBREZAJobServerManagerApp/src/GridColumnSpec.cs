@@ -60,7 +60,12 @@ namespace OBREZA.JobServer.Manager.App
             column.Visible = true;
             if (HeaderText != null) column.HeaderText = HeaderText;
             if (MinimumWidth.HasValue) column.MinimumWidth = MinimumWidth.Value;
-            if (Width.HasValue) column.Width = Width.Value;
+            if (Width.HasValue)
+            {
+                // A width is kept: the grid's own auto-size mode would resize the column.
+                column.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+                column.Width = Width.Value;
+            }
             if (AutoSizeMode.HasValue) column.AutoSizeMode = AutoSizeMode.Value;
             if (Alignment.HasValue) column.DefaultCellStyle.Alignment = Alignment.Value;
             if (ToolTipText != null) column.ToolTipText = ToolTipText;
@@ -89,7 +94,7 @@ namespace OBREZA.JobServer.Manager.App
             var displayIndex = 0;
             foreach (var column in specs.Select(Find).Where(c => c != null))
             {
-                column.DisplayIndex = displayIndex++;
+                MoveTo(grid, column, displayIndex++);
             }
             foreach (var spec in specs)
             {
@@ -98,6 +103,21 @@ namespace OBREZA.JobServer.Manager.App
                 {
                     spec.ApplyTo(column);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Shows the column at the display index. Mono puts a column behind one of lower index
+        /// that has the same display index, so such a column is moved behind it until the column
+        /// stands where it should.
+        /// </summary>
+        private static void MoveTo(DataGridView grid, DataGridViewColumn column, int displayIndex)
+        {
+            column.DisplayIndex = displayIndex;
+            for (var i = 0; i < grid.Columns.Count && column.DisplayIndex != displayIndex; i++)
+            {
+                var inTheWay = grid.Columns.Cast<DataGridViewColumn>().First(c => c.DisplayIndex == displayIndex);
+                inTheWay.DisplayIndex = Math.Min(column.DisplayIndex + 1, grid.Columns.Count - 1);
             }
         }
 

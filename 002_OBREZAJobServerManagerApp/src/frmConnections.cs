@@ -174,6 +174,7 @@ namespace OBREZA.JobServer.Manager.App
                     // Only the upper bound matters here; it covers a stale index left by a delete
                     // at the end of the list.
                     rowIndex = rowIndex.Clamp(0, _gridData.Count - 1);
+                    gridMain.ClearSelection();
                     gridMain.Rows[rowIndex].Selected = true;
                 }
             }

@@ -127,6 +127,7 @@ namespace OBREZA.JobServer.Manager.App
                     // After deleting the last row the old index is past the end; for example,
                     // deleting row 4 of 5 leaves 4 rows, and the selection moves to row 3.
                     rowIndex = rowIndex.Clamp(0, _gridData.Count - 1);
+                    gridMain.ClearSelection();
                     gridMain.Rows[rowIndex].Selected = true;
                 }
             }
