@@ -45,6 +45,9 @@ namespace OBREZA.JobServer.Manager.App
 		public void Clear()
 		{
 			_pages.Clear();
+			// Emptied first, so the grid shows the new rows from the top; Mono keeps the old
+			// scroll position otherwise, with the rows before it out of reach.
+			_grid.RowCount = 0;
 			Load();
 			_grid.Invalidate();
 		}

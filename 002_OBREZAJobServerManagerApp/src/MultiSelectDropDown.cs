@@ -55,7 +55,7 @@ namespace OBREZA.Core.UI.WinForms
 			ControlPaint.DrawBorder(e.Graphics, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
 			var arrowWidth = Height / 2;
 			var textBox = new Rectangle(box.X + 4, box.Y, box.Width - arrowWidth - 8, box.Height);
-			TextRenderer.DrawText(e.Graphics, Caption, Font, textBox, ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
+			TextRenderer.DrawText(e.Graphics, Caption, Font, textBox, ForeColor, TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
 			var cx = box.Right - arrowWidth / 2 - 4;
 			var cy = box.Height / 2;
 			e.Graphics.FillPolygon(SystemBrushes.ControlText, new[] {new Point(cx - 5, cy - 2), new Point(cx + 5, cy - 2), new Point(cx, cy + 4)});
@@ -70,12 +70,13 @@ namespace OBREZA.Core.UI.WinForms
 	}
 
 	/// <summary>
-	/// Drop-down list of check items. The caption lists the selected items, or shows
-	/// AllSelectText or NoSelectText when all or none are selected.
+	/// Drop-down list of check items, which stays open while items are ticked. The caption lists
+	/// the selected items, or shows AllSelectText or NoSelectText when all or none are selected.
 	/// </summary>
 	public class MultiSelectDropDown : DropDownBaseControl
 	{
-		private readonly ContextMenuStrip _menu = new ContextMenuStrip();
+		private readonly CheckedListBox _list = new CheckedListBox {CheckOnClick = true, BorderStyle = BorderStyle.None, IntegralHeight = false};
+		private readonly ToolStripDropDown _dropDown = new ToolStripDropDown {Padding = Padding.Empty};
 		private List<MultiSelectDropDownItem> _items = new List<MultiSelectDropDownItem>();
 
 		public event SelectionsChangedHandler SelectionsChanged;
@@ -91,12 +92,6 @@ namespace OBREZA.Core.UI.WinForms
 				_items = value ?? new List<MultiSelectDropDownItem>();
 				Invalidate();
 			}
-		}
-
-		public MultiSelectDropDown()
-		{
-			// A click on an item ticks it and leaves the list open for the next one.
-			_menu.Closing += (s, e) => e.Cancel = e.CloseReason == ToolStripDropDownCloseReason.ItemClicked;
 		}
 
 		protected override string Caption
@@ -116,23 +111,23 @@ namespace OBREZA.Core.UI.WinForms
 		{
 			get
 			{
-				_menu.Items.Clear();
-				_menu.Font = Font;
+				_list.ItemCheck -= OnItemCheck;
+				_list.Items.Clear();
+				_list.Font = Font;
 				foreach (var item in _items)
-				{
-					var menuItem = new ToolStripMenuItem(item.Display) {Checked = item.IsSelected, CheckOnClick = true, Tag = item};
-					menuItem.CheckedChanged += OnItemCheckedChanged;
-					_menu.Items.Add(menuItem);
-				}
-				_menu.MinimumSize = new Size(Width, 0);
-				return _menu;
+					_list.Items.Add(item.Display, item.IsSelected);
+				_list.ItemCheck += OnItemCheck;
+				_list.Size = new Size(Width, _list.PreferredHeight);
+				// A new host of the list's new size; Mono lays out a resized host badly.
+				_dropDown.Items.Clear();
+				_dropDown.Items.Add(new ToolStripControlHost(_list) {Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = _list.Size});
+				return _dropDown;
 			}
 		}
 
-		private void OnItemCheckedChanged(object sender, EventArgs e)
+		private void OnItemCheck(object sender, ItemCheckEventArgs e)
 		{
-			var menuItem = (ToolStripMenuItem) sender;
-			((MultiSelectDropDownItem) menuItem.Tag).IsSelected = menuItem.Checked;
+			_items[e.Index].IsSelected = e.NewValue == CheckState.Checked;
 			Invalidate();
 			SelectionsChanged?.Invoke(this, EventArgs.Empty);
 		}
@@ -140,7 +135,7 @@ namespace OBREZA.Core.UI.WinForms
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
-				_menu.Dispose();
+				_dropDown.Dispose();
 			base.Dispose(disposing);
 		}
 	}

@@ -469,14 +469,15 @@ namespace Manager.Tests
             grid.Rows.Cast<DataGridViewRow>().Select(r => (frmMonitor.MySession)r.DataBoundItem).ToList();
 
         /// <summary>
-        /// Ticks the item of the drop-down as a click on it does.
+        /// Opens the drop-down and turns the item's tick, as a click on it does.
         /// </summary>
         private static void Pick(MultiSelectDropDown drop, string item)
         {
             Ui.Call(drop, "OnClick", EventArgs.Empty);
-            var menu = Ui.Get<ContextMenuStrip>(drop, "_menu");
-            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
-            menu.Close();
+            var list = Ui.Get<CheckedListBox>(drop, "_list");
+            var index = list.Items.IndexOf(item);
+            list.SetItemChecked(index, !list.GetItemChecked(index));
+            Ui.Get<ToolStripDropDown>(drop, "_dropDown").Close();
             Pump();
         }
 
