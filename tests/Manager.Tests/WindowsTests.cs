@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using OBREZA.Core.UI.WinForms;
 using OBREZA.JobServer.Abstract;
@@ -27,40 +28,59 @@ namespace Manager.Tests
 
         private static readonly Guid FindOnS3Guid = new Guid("927046E4-49A5-4AEB-8426-73C69FD475E3");
 
-        private readonly frmMain _main;
-
-        private readonly JobServer _js;
-
-        private readonly ModalDriver _ui = new ModalDriver();
+        private readonly JobServer _js = new JobServer("localhost");
 
         private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 6);
 
         private readonly List<long> _jobs = new List<long>();
 
-        public WindowsTests()
-        {
-            _main = Program.CreateMainForm(new string[0]);
-            _main.Show();
-            _js = new JobServer("localhost");
-            Program.ServerConnections.Add(_js, new ServerInfoEx(_js.GetInfo(), "localhost"));
-        }
+        private frmMain _main;
+
+        private ModalDriver _ui;
 
         public void Dispose()
         {
-            foreach (var form in _main.MdiChildren)
-            {
-                form.Close();
-            }
-            _main.Close();
             _jobs.ForEach(_js.Jobs.Delete);
-            _ui.Dispose();
             _js.Disconnect();
         }
+
+        /// <summary>
+        /// Runs the test in the console, started as Program starts it and connected to this
+        /// machine's server, on one thread with its windows.
+        /// </summary>
+        private void OnConsole(Action test) => Ui.OnUiThread(() =>
+        {
+            using (_ui = new ModalDriver())
+            {
+                _main = Program.CreateMainForm(new string[0]);
+                _main.Show();
+                Program.ServerConnections.Add(_js, new ServerInfoEx(_js.GetInfo(), "localhost"));
+                // Mono's WindowsFormsSynchronizationContext posts through one control, made on the
+                // first thread of the process that made a control; the monitor's BackgroundWorker
+                // completes through it, so for this test it is one of this thread.
+                var invoke = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+                var previous = invoke?.GetValue(null);
+                invoke?.SetValue(null, _main);
+                try
+                {
+                    test();
+                }
+                finally
+                {
+                    invoke?.SetValue(null, previous);
+                    foreach (var form in _main.MdiChildren)
+                    {
+                        form.Close();
+                    }
+                    _main.Close();
+                }
+            }
+        });
 
         // ---- the jobs ----
 
         [Fact]
-        public void Log_PagesFiltersRefreshesAndShowsAnEntrysDetails()
+        public void Log_PagesFiltersRefreshesAndShowsAnEntrysDetails() => OnConsole(() =>
         {
             // A merge of 300 missing files of a folder writes two entries for each, so the log
             // holds more than one page of 500.
@@ -114,10 +134,10 @@ namespace Manager.Tests
                 Ui.Click(d, "OK");
             });
             _ui.Run(() => Ui.Call(log, "gridMain_KeyDown", grid, new KeyEventArgs(Keys.Enter)));
-        }
+        });
 
         [Fact]
-        public void ExecutionHistory_ListsTheJobsRunsByDate_RefreshesAndOpensARunsLog()
+        public void ExecutionHistory_ListsTheJobsRunsByDate_RefreshesAndOpensARunsLog() => OnConsole(() =>
         {
             var job = AddMergeJob("History " + _tag, "/nonexistent/" + _tag + ".pdf");
             var idle = AddMergeJob("Idle " + _tag, "/nonexistent/" + _tag + ".pdf");
@@ -161,10 +181,10 @@ namespace Manager.Tests
             Assert.Equal(entries.Count, Grid(log).RowCount);
             Assert.Equal("Failed", Ui.Get<ToolStripLabel>(log, "txtOutcome").Text);
             Assert.False(Ui.Get<Panel>(log, "pnlFilter").Visible);
-        }
+        });
 
         [Fact]
-        public void Monitor_RefreshesFiltersCountsSortsStopsARunningSessionAndActsOnOne()
+        public void Monitor_RefreshesFiltersCountsSortsStopsARunningSessionAndActsOnOne() => OnConsole(() =>
         {
             // A server that takes requests and never answers keeps the S3 module running.
             var silent = new TcpListener(IPAddress.Loopback, 0);
@@ -267,10 +287,10 @@ namespace Manager.Tests
                 _js.Jobs.Delete(slow);
                 _js.Connections.Delete(connection);
             }
-        }
+        });
 
         [Fact]
-        public void GlobalParameters_AreAddedEditedAndDeleted_AndATakenNameIsRefused()
+        public void GlobalParameters_AreAddedEditedAndDeleted_AndATakenNameIsRefused() => OnConsole(() =>
         {
             var globals = Open<frmGlobalParameters>("tsbGlobalParameters");
             _ui.Expect<dlgGlobalParameterEdit>(d =>
@@ -286,7 +306,7 @@ namespace Manager.Tests
             _ui.Expect<dlgGlobalParameterEdit>(d =>
                 {
                     d.Controls["txtName"].Text = "DIR" + _tag;
-                    ClickLater(d, "OK");
+                    Ui.Click(d, "OK");
                 })
                 .Answer("New Global Parameter", "OK")
                 .Expect<dlgGlobalParameterEdit>(d => Ui.Click(d, "Cancel"));
@@ -308,10 +328,10 @@ namespace Manager.Tests
             _ui.Answer("Delete Parameter?", "Yes");
             _ui.Run(() => Ui.Click(globals, "tsbDelete"));
             Assert.DoesNotContain(_js.Globals.ListAll(), g => g.Id == added.Id);
-        }
+        });
 
         [Fact]
-        public void Connections_AreAddedFromTheirTypesTemplateEditedFilteredByTypeAndDeleted()
+        public void Connections_AreAddedFromTheirTypesTemplateEditedFilteredByTypeAndDeleted() => OnConsole(() =>
         {
             var types = _js.ConnectionTypes.ListAll().OrderBy(t => t.Caption).ToList();
             var connections = Open<frmConnections>("tsbConnections");
@@ -335,7 +355,7 @@ namespace Manager.Tests
             _ui.Expect<dlgConnectionEdit>(d =>
                 {
                     d.Controls["txtName"].Text = "conn " + _tag;
-                    ClickLater(d, "OK");
+                    Ui.Click(d, "OK");
                 })
                 .Answer("New Connection", "OK")
                 .Expect<dlgConnectionEdit>(d => Ui.Click(d, "Cancel"));
@@ -365,10 +385,10 @@ namespace Manager.Tests
             _ui.Answer("Delete Connection?", "Yes");
             _ui.Run(() => Ui.Click(connections, "tsbDelete"));
             Assert.DoesNotContain(_js.Connections.ListAll(), c => c.Id == added.Id);
-        }
+        });
 
         [Fact]
-        public void ModulesAndTriggers_CountTheJobsThatUseThem_ToggleSortAndShowAModulesInfo()
+        public void ModulesAndTriggers_CountTheJobsThatUseThem_ToggleSortAndShowAModulesInfo() => OnConsole(() =>
         {
             // A job whose two steps run Merge counts once.
             AddJob("Twice " + _tag, MergeStep("/a.pdf"), MergeStep("/b.pdf"));
@@ -401,7 +421,7 @@ namespace Manager.Tests
                 Ui.Click(d, "OK");
             });
             _ui.Run(() => Ui.Call(window, "gridMain_KeyDown", grid, new KeyEventArgs(Keys.F1)));
-        }
+        });
 
         // ---- helpers ----
 
@@ -451,12 +471,6 @@ namespace Manager.Tests
             tree.SelectedNode = All(tree.Nodes).Single(n => n.Text == text);
         }
 
-        /// <summary>
-        /// Clicks once the driver's tick is over, so that the message box the click opens is
-        /// answered too.
-        /// </summary>
-        private static void ClickLater(Form form, string button) => form.BeginInvoke(new Action(() => Ui.Click(form, button)));
-
         private static void SelectRow<T>(DataGridView grid, Func<T, bool> match)
         {
             grid.ClearSelection();
@@ -481,13 +495,13 @@ namespace Manager.Tests
             Pump();
         }
 
-        private static void WaitFor(Func<bool> condition)
+        private static void WaitFor(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
             for (var i = 0; i < 300 && !condition(); i++)
             {
                 Pump(50);
             }
-            Assert.True(condition());
+            Assert.True(condition(), "waited at line " + line);
         }
 
         private static void Pump(int ms = 300)
