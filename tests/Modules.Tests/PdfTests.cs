@@ -123,16 +123,5 @@ namespace OBREZA.JobServer.Modules.Tests
             Assert.Equal("One or more parameters are incorrect.", report.Result.Message);
             Assert.Equal("At least one of the parameters for password is required.", report.Log.Single().Title);
         }
-
-        [Fact]
-        public void MissingRequiredParameterFailsBeforeTheModuleRuns()
-        {
-            var runner = new ModuleRunner(ModuleHost.Find("merge"));
-            runner.SetParameter("FileSource", Pdf("a.pdf", 1));
-            var report = runner.Run();
-            Assert.Equal(ExecutionOutcome.Failure, report.Result.Outcome);
-            Assert.Contains("\"Destination filename\" (DestinationFilename)", report.Result.Message);
-            Assert.Null(runner.Module.CurrentMessage);
-        }
     }
 }

@@ -11,8 +11,6 @@ namespace OBREZA.JobServer.Plugin
     /// </summary>
     public abstract class ModuleBase
     {
-        private volatile string _currentMessage;
-
         /// <param name="reserved">Always null in the modules; not used.</param>
         protected ModuleBase(string name, string category, string displayName, object reserved, Guid id)
         {
@@ -33,17 +31,10 @@ namespace OBREZA.JobServer.Plugin
         /// <summary>The entries the module logs while it runs.</summary>
         public ActivityLog ActivityLog { get; }
 
-        /// <summary>The status text last given to SetMessage; safe to read from another thread.</summary>
-        public string CurrentMessage => _currentMessage;
-
         /// <summary>Raised on the module's thread each time SetMessage is called.</summary>
         public event Action<string> MessageChanged;
 
-        public void SetMessage(string message)
-        {
-            _currentMessage = message;
-            MessageChanged?.Invoke(message);
-        }
+        public void SetMessage(string message) => MessageChanged?.Invoke(message);
 
         public abstract ModuleRunResult OnRun();
 

@@ -21,7 +21,7 @@
 //                                input has no value, else calls OnRun() on the calling thread; returns a
 //                                ModuleRunReport. An exception out of OnRun becomes a failed result.
 //   Stop()                       calls the module's Stop(); may be called from another thread while Run() runs.
-//   Live: Module.CurrentMessage, Module.MessageChanged, Module.ActivityLog.EntryAdded / Entries.
+//   Live: Module.MessageChanged, Module.ActivityLog.EntryAdded / Entries.
 // ModuleRunReport                Result (ModuleRunResult: Outcome, Message, StopJob), Outputs (output parameter
 //                                name -> text), Log (ActivityLogEntry: Time, Level, Title, Text).
 using System;
