@@ -41,7 +41,6 @@ namespace OBREZA.JobServer.Plugin
         public string Description { get; set; }
         public string Label { get; set; }
         public string DefaultValue { get; set; }
-        public int Order { get; set; }
         public bool Required { get; set; }
         public ModuleParameterDirection ModuleParameterDirection { get; set; }
     }
@@ -67,11 +66,11 @@ namespace OBREZA.JobServer.Plugin
         {
         }
 
+        /// <param name="order">Not used: every module gives 0, and parameters keep the order of their properties.</param>
         public ParamDefAttribute(string connectionType, string description, ModuleParameterDirection direction, int order, string label, string defaultValue, ParameterOptions options)
             : this(connectionType, description)
         {
             Direction = direction;
-            _moduleParameter.Order = order;
             Label = label;
             DefaultValue = defaultValue;
             Required = (options & ParameterOptions.Required) != 0;
