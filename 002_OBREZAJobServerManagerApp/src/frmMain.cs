@@ -1157,7 +1157,7 @@ namespace OBREZA.JobServer.Manager.App
                     }
                     else if (alreadyEnabled == 0)
                     {
-                        msg += "\r\n\r\nYou will have to enable the jobs individually.";
+                        msg += "\r\n\r\nYou will have enable the jobs individually.";
                     }
                     else
                     {
