@@ -28,54 +28,39 @@ namespace OBREZA.Core.UI.WinForms
         }
 
         /// <summary>
-        /// The scroll position of a tree (Y counts the visible nodes above its top node, X is 0)
-        /// or of a scrollable control.
+        /// The scroll position of a tree: Y counts the visible nodes above its top node, X is 0.
         /// </summary>
         public static Point GetWindowScrollPosition(IntPtr hWnd)
         {
-            switch (Control.FromHandle(hWnd))
+            var y = 0;
+            if (Control.FromHandle(hWnd) is TreeView tree && tree.TopNode != null)
             {
-                case TreeView tree:
-                    var y = 0;
-                    for (var node = tree.Nodes.Count > 0 ? tree.Nodes[0] : null; node != null && node != tree.TopNode; node = node.NextVisibleNode)
-                    {
-                        y++;
-                    }
-                    return new Point(0, tree.TopNode == null ? 0 : y);
-                case ScrollableControl scrollable:
-                    return new Point(-scrollable.AutoScrollPosition.X, -scrollable.AutoScrollPosition.Y);
-                default:
-                    return Point.Empty;
+                for (var node = tree.Nodes[0]; node != null && node != tree.TopNode; node = node.NextVisibleNode)
+                {
+                    y++;
+                }
             }
+            return new Point(0, y);
         }
 
         /// <summary>
-        /// Scrolls back to a position taken by GetWindowScrollPosition; with redraw the control
-        /// is repainted at once.
+        /// Scrolls a tree back to a position taken by GetWindowScrollPosition; with redraw the
+        /// tree is repainted at once.
         /// </summary>
         public static void SetWindowScrollPosition(IntPtr hWnd, Point position, bool redraw)
         {
-            var control = Control.FromHandle(hWnd);
-            switch (control)
+            if (Control.FromHandle(hWnd) is TreeView tree && tree.Nodes.Count > 0)
             {
-                case TreeView tree:
-                    var node = tree.Nodes.Count > 0 ? tree.Nodes[0] : null;
-                    for (var y = 0; y < position.Y && node?.NextVisibleNode != null; y++)
-                    {
-                        node = node.NextVisibleNode;
-                    }
-                    if (node != null)
-                    {
-                        tree.TopNode = node;
-                    }
-                    break;
-                case ScrollableControl scrollable:
-                    scrollable.AutoScrollPosition = position;
-                    break;
-            }
-            if (redraw)
-            {
-                control?.Refresh();
+                var node = tree.Nodes[0];
+                for (var y = 0; y < position.Y && node.NextVisibleNode != null; y++)
+                {
+                    node = node.NextVisibleNode;
+                }
+                tree.TopNode = node;
+                if (redraw)
+                {
+                    tree.Refresh();
+                }
             }
         }
     }
