@@ -16,8 +16,6 @@ namespace OBREZA.JobServer.Manager.App.Forms
 
         private readonly bool _enable;
 
-        private readonly ProgressBar progressBar;
-
         private readonly ListBox lstResults;
 
         private readonly Label lblSummary;
@@ -28,9 +26,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
             _ids = ids;
             _enable = enable;
             Text = (enable ? "Enable" : "Disable") + " Jobs";
-            progressBar = new ProgressBar { Name = "progressBar", Location = new Point(12, 12), Size = new Size(456, 20), Maximum = Math.Max(1, ids.Count) };
-            lstResults = new ListBox { Name = "lstResults", Location = new Point(12, 40), Size = new Size(456, 160), HorizontalScrollbar = true };
-            Controls.Add(progressBar);
+            lstResults = new ListBox { Name = "lstResults", Location = new Point(12, 12), Size = new Size(456, 188), HorizontalScrollbar = true };
             Controls.Add(lstResults);
             lblSummary = AddLabel("", 12, 212, 300);
             SetClientSize(480, 250);
@@ -72,7 +68,6 @@ namespace OBREZA.JobServer.Manager.App.Forms
                 }
                 finally
                 {
-                    progressBar.Value = Math.Min(progressBar.Maximum, progressBar.Value + 1);
                     lstResults.Refresh();
                 }
             }
