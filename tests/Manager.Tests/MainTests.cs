@@ -367,15 +367,16 @@ namespace Manager.Tests
             StartAndConnect();
             var filter = Ui.Get<TextBox>(_main, "txtFilter");
             string[] Visible() => AllNodes().Select(n => n.Text).Where(t => t.EndsWith(_tag)).OrderBy(t => t).ToArray();
+            string[] Sorted(params string[] texts) => texts.OrderBy(t => t).ToArray();
 
             // Every term must occur in the node; a kind: prefix keeps a term to that kind of node,
             // and a node stays shown when one below it matches.
             filter.Text = "backup " + _tag;
-            Assert.Equal(new[] { "Backup-" + _tag, "Backup-copy-" + _tag, "Nightly-" + _tag }, Visible());
+            Assert.Equal(Sorted("Backup-" + _tag, "Backup-copy-" + _tag, "Nightly-" + _tag), Visible());
             filter.Text = "group:nightly-" + _tag;
-            Assert.Equal(new[] { "Backup-" + _tag, "Nightly-" + _tag, "Report-" + _tag }, Visible());
+            Assert.Equal(Sorted("Backup-" + _tag, "Nightly-" + _tag, "Report-" + _tag), Visible());
             filter.Text = "job:report-" + _tag;
-            Assert.Equal(new[] { "Nightly-" + _tag, "Report-" + _tag }, Visible());
+            Assert.Equal(Sorted("Nightly-" + _tag, "Report-" + _tag), Visible());
             filter.Text = "server:" + Environment.MachineName.ToLower();
             Assert.Contains("Backup-copy-" + _tag, Visible());
             filter.Text = "";
