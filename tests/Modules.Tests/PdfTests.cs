@@ -61,7 +61,7 @@ namespace OBREZA.JobServer.Modules.Tests
 
             var report = Run("Merge", ("FileSource", source), ("DestinationFilename", output));
             Assert.Equal("3 source file(s), 2 merged", report.Result.Message);
-            Assert.Contains(report.Log, e => e.Level == ActivityLevel.Error && e.Title == $"Unable to process file: \"{locked}\"");
+            Assert.Contains(report.Log, e => e.Level == OBREZA.JobServer.Model.LogEntryLevel.Error && e.Title == $"Unable to process file: \"{locked}\"");
             Assert.Equal(3, PageCount(output));
 
             report = Run("Merge", ("FileSource", source), ("DestinationFilename", output), ("OpenPassword", "secret"));

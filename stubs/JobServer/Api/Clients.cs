@@ -106,8 +106,7 @@ namespace OBREZA.JobServer.Api
                 var module = s.Modules.FirstOrDefault(m => m.Id == moduleId) ?? throw new ApiNotFoundException($"Module id \"{moduleId}\" not found");
                 var run = new JobDtoForView { Name = module.Caption };
                 run.Steps.Add(new StepDto { StepNumber = 1, Name = module.Caption, IsEnabled = true, ExecutionModuleId = module.Id, Parameters = new Parameters(parameters) });
-                var dto = s.Checked(run);
-                if (dto.HasErrors) throw new SyntaxCheckFailed(string.Join(Environment.NewLine, dto.Errors));
+                var dto = s.CheckedOrThrow(run);
                 Session.Start(Server, s, null, new JobDtoForView(dto));
             }
         }

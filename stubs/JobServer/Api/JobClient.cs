@@ -131,8 +131,7 @@ namespace OBREZA.JobServer.Api
             {
                 var job = Unlocked(s, id);
                 if (job.IsEnabled) return;
-                var dto = s.Checked(job);
-                if (dto.HasErrors) throw new SyntaxCheckFailed(string.Join(Environment.NewLine, dto.Errors));
+                s.CheckedOrThrow(job);
                 CheckEnabledLimit(s);
                 job.IsEnabled = true;
             }
@@ -166,8 +165,7 @@ namespace OBREZA.JobServer.Api
             lock (s.Sync)
             {
                 var job = s.Job(id);
-                var dto = s.Checked(job);
-                if (dto.HasErrors) throw new SyntaxCheckFailed(string.Join(Environment.NewLine, dto.Errors));
+                var dto = s.CheckedOrThrow(job);
                 var run = new JobDtoForView(dto);
                 foreach (var p in parameters ?? new List<Parameter>())
                 {
@@ -248,8 +246,7 @@ namespace OBREZA.JobServer.Api
             {
                 throw new ApiNotFoundException($"Group id \"{job.GroupId}\" not found");
             }
-            var dto = s.Checked(job);
-            if (dto.HasErrors) throw new SyntaxCheckFailed(string.Join(Environment.NewLine, dto.Errors));
+            var dto = s.CheckedOrThrow(job);
             if (dto.IsEnabled && current?.IsEnabled != true) CheckEnabledLimit(s);
 
             var stored = new JobDtoForView(dto) { Name = dto.Name.Trim(), LastModifiedDate = DateTime.Now, LastModifiedBy = Environment.UserName };

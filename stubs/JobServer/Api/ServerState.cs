@@ -14,7 +14,7 @@ namespace OBREZA.JobServer.Api
         internal const int MaxActiveJobDefinitions = 5;
         private const long SchedulerId = JobDtoBase.SchedulerTriggerId;
 
-        private static readonly Dictionary<string, ServerState> Servers = new Dictionary<string, ServerState>(StringComparer.OrdinalIgnoreCase);
+        private static readonly ServerState Local = new ServerState();
 
         internal readonly object Sync = new object();
         internal readonly List<JobDtoForView> Jobs = new List<JobDtoForView>();
@@ -58,14 +58,7 @@ namespace OBREZA.JobServer.Api
             {
                 throw Unreachable(name);
             }
-            lock (Servers)
-            {
-                if (!Servers.TryGetValue(Environment.MachineName, out var state))
-                {
-                    Servers[Environment.MachineName] = state = new ServerState();
-                }
-                return state;
-            }
+            return Local;
         }
 
         internal static ApiConnectionException Unreachable(string serverName)
@@ -98,7 +91,7 @@ namespace OBREZA.JobServer.Api
                     ConnectionType = p.ConnectionType,
                     Choices = p.Choices?.ToList(),
                     IsInput = p.IsInput,
-                    IsOutput = p.Direction == ModuleParameterDirection.Out || p.Direction == ModuleParameterDirection.InOut,
+                    IsOutput = p.IsOutput,
                     IsRequired = p.Required && p.IsInput,
                     IsPassword = p.Name.EndsWith("Password", StringComparison.OrdinalIgnoreCase),
                     AllowLineBreak = p.PropertyType == typeof(List<string>),
@@ -111,8 +104,16 @@ namespace OBREZA.JobServer.Api
         /// <summary>A checked copy of the job: its errors, and the current Guids and names of its trigger and modules.</summary>
         internal JobDtoForAddOrUpdate Checked(JobDtoBase job)
         {
-            var dto = new JobDtoForAddOrUpdate(job as JobDtoForView ?? new JobDtoForView(job));
+            var dto = new JobDtoForAddOrUpdate(job);
             dto.Check(ModulesAndTriggers, Globals.Cast<IGlobal>().ToList(), Connections.Cast<IConnection>().ToList());
+            return dto;
+        }
+
+        /// <summary>A checked copy of a job that is to be saved, enabled or run; it must have no errors.</summary>
+        internal JobDtoForAddOrUpdate CheckedOrThrow(JobDtoBase job)
+        {
+            var dto = Checked(job);
+            if (dto.HasErrors) throw new SyntaxCheckFailed(string.Join(Environment.NewLine, dto.Errors));
             return dto;
         }
 

@@ -170,9 +170,8 @@ namespace OBREZA.JobServer.Api
         /// <summary>One entry of the running module's activity log.</summary>
         private void Log(ActivityLogEntry e)
         {
-            var level = e.Level == ActivityLevel.Error ? LogEntryLevel.Error : e.Level == ActivityLevel.Warning ? LogEntryLevel.Warning : LogEntryLevel.Information;
-            _warned |= level != LogEntryLevel.Information;
-            _s.AddLog(this, level, LogEntryType.Module, e.Title ?? e.Text, e.Title == null ? null : e.Text);
+            _warned |= e.Level != LogEntryLevel.Information;
+            _s.AddLog(this, e.Level, LogEntryType.Module, e.Title ?? e.Text, e.Title == null ? null : e.Text);
         }
 
         private void RunTimeExceeded()

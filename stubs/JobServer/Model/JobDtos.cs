@@ -150,7 +150,7 @@ namespace OBREZA.JobServer.Model
 
         public bool UsesScheduler => TriggerModuleId == SchedulerTriggerId;
 
-        public JobDtoForAddOrUpdate(JobDtoForView source) : base(source) { }
+        public JobDtoForAddOrUpdate(JobDtoBase source) : base(source) { }
 
         /// <summary>
         /// Lists the errors that keep the server from storing or running the job: an unknown
@@ -166,11 +166,11 @@ namespace OBREZA.JobServer.Model
                 .Concat(Parameters.Select(p => p.Name)), StringComparer.OrdinalIgnoreCase);
             var connectionNames = new HashSet<string>((connections ?? new List<IConnection>()).Select(c => c.Name), StringComparer.OrdinalIgnoreCase);
 
-            void CheckValues(int stepNumber, string where, IEnumerable<Parameter> values, IEnumerable<ParameterDef> defs)
+            void CheckValues(int stepNumber, string where, Parameters values, IEnumerable<ParameterDef> defs)
             {
                 foreach (var def in (defs ?? Enumerable.Empty<ParameterDef>()).Where(d => d.IsInput))
                 {
-                    var value = new Parameters(values).ValueOf(def.Name);
+                    var value = values?.ValueOf(def.Name);
                     if (def.IsRequired && string.IsNullOrWhiteSpace(value) && string.IsNullOrWhiteSpace(def.DefaultValue))
                         errors.Add(new SyntaxErrorBase(stepNumber, $"{where}: required parameter \"{def.Caption ?? def.Name}\" has no value."));
                     else if (def.ConnectionType != null && !string.IsNullOrWhiteSpace(value) && !value.Contains("{{") && !connectionNames.Contains(value))

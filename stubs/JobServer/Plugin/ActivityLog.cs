@@ -4,20 +4,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using OBREZA.JobServer.Model;
 
 namespace OBREZA.JobServer.Plugin
 {
-    public enum ActivityLevel
-    {
-        Information,
-        Warning,
-        Error
-    }
-
     public class ActivityLogEntry
     {
         public DateTime Time { get; set; }
-        public ActivityLevel Level { get; set; }
+        public LogEntryLevel Level { get; set; }
         public string Title { get; set; }
         /// <summary>The details under the title, or null.</summary>
         public string Text { get; set; }
@@ -42,19 +36,19 @@ namespace OBREZA.JobServer.Plugin
             get { lock (_entries) return _entries.ToArray(); }
         }
 
-        public void Add(string message) => Write(ActivityLevel.Information, message, null);
+        public void Add(string message) => Write(LogEntryLevel.Information, message, null);
 
-        public void Add(string title, string details) => Write(ActivityLevel.Information, title, details);
+        public void Add(string title, string details) => Write(LogEntryLevel.Information, title, details);
 
-        public void SetWarning(string message, Exception ex = null) => Write(ActivityLevel.Warning, message, Messages(ex));
+        public void SetWarning(string message, Exception ex = null) => Write(LogEntryLevel.Warning, message, Messages(ex));
 
-        public void SetError(string title, string message) => Write(ActivityLevel.Error, title, message);
+        public void SetError(string title, string message) => Write(LogEntryLevel.Error, title, message);
 
         /// <summary>Logs an error; a null title takes the exception's message.</summary>
         /// <param name="withDetails">True to log the whole exception (types and stack) rather than its messages.</param>
         public void SetError(string title, Exception ex, bool withDetails = false)
         {
-            Write(ActivityLevel.Error, title ?? ex?.Message, withDetails ? ex?.ToString() : Messages(ex));
+            Write(LogEntryLevel.Error, title ?? ex?.Message, withDetails ? ex?.ToString() : Messages(ex));
         }
 
         /// <summary>Logs the module's input parameters from OutputLevel.High on, and its assembly from Debug on.</summary>
@@ -81,7 +75,7 @@ namespace OBREZA.JobServer.Plugin
             return messages.Count == 0 ? null : string.Join(" ---> ", messages);
         }
 
-        private void Write(ActivityLevel level, string title, string text)
+        private void Write(LogEntryLevel level, string title, string text)
         {
             var entry = new ActivityLogEntry { Time = DateTime.Now, Level = level, Title = title, Text = text };
             lock (_entries)

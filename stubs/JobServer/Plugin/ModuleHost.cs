@@ -160,6 +160,7 @@ namespace OBREZA.JobServer.Plugin
         public string Description { get; }
         public ModuleParameterDirection Direction { get; }
         public bool IsInput => Direction != ModuleParameterDirection.Out;
+        public bool IsOutput => Direction == ModuleParameterDirection.Out || Direction == ModuleParameterDirection.InOut;
         public bool Required { get; }
         public string DefaultValue { get; }
         public string ConnectionType { get; }
@@ -239,7 +240,7 @@ namespace OBREZA.JobServer.Plugin
             return new ModuleRunReport
             {
                 Result = result,
-                Outputs = _info.Parameters.Where(p => !p.IsInput).ToDictionary(p => p.Name, p => ModuleHost.ToText(p.Property.GetValue(Module))),
+                Outputs = _info.Parameters.Where(p => p.IsOutput).ToDictionary(p => p.Name, p => ModuleHost.ToText(p.Property.GetValue(Module))),
                 Log = Module.ActivityLog.Entries
             };
         }
