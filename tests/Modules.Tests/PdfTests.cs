@@ -36,11 +36,14 @@ namespace OBREZA.JobServer.Modules.Tests
             return path;
         }
 
-        internal static ModuleRunReport Run(string module, params (string Name, string Value)[] parameters)
+        /// <summary>
+        /// Runs the module with parameters given as "Name=value"; a name given more than once gets its values as lines.
+        /// </summary>
+        internal static ModuleRunReport Run(string module, params string[] parameters)
         {
             var runner = new ModuleRunner(ModuleHost.Find(module));
-            foreach (var (name, value) in parameters)
-                runner.SetParameter(name, value);
+            foreach (var group in parameters.Select(p => p.Split(new[] { '=' }, 2)).GroupBy(p => p[0]))
+                runner.SetParameter(group.Key, string.Join("\n", group.Select(p => p[1])));
             return runner.Run();
         }
 
@@ -59,12 +62,12 @@ namespace OBREZA.JobServer.Modules.Tests
             string output = Path.Combine(_dir, "out.pdf");
             string source = listed + "\n" + Path.Combine(_dir, "in", "*.pdf");
 
-            var report = Run("Merge", ("FileSource", source), ("DestinationFilename", output));
+            var report = Run("Merge", "FileSource=" + source, "DestinationFilename=" + output);
             Assert.Equal("3 source file(s), 2 merged", report.Result.Message);
             Assert.Contains(report.Log, e => e.Level == OBREZA.JobServer.Model.LogEntryLevel.Error && e.Title == $"Unable to process file: \"{locked}\"");
             Assert.Equal(3, PageCount(output));
 
-            report = Run("Merge", ("FileSource", source), ("DestinationFilename", output), ("OpenPassword", "secret"));
+            report = Run("Merge", "FileSource=" + source, "DestinationFilename=" + output, "OpenPassword=secret");
             Assert.Equal(ExecutionOutcome.Success, report.Result.Outcome);
             Assert.Equal("3 source file(s), 3 merged", report.Result.Message);
             Assert.Equal(6, PageCount(output));
@@ -76,7 +79,7 @@ namespace OBREZA.JobServer.Modules.Tests
         public void MergeWithNoFilesSucceedsAndWritesNothing()
         {
             string output = Path.Combine(_dir, "out.pdf");
-            var report = Run("Merge", ("FileSource", Path.Combine(_dir, "in", "*.pdf")), ("DestinationFilename", output));
+            var report = Run("Merge", "FileSource=" + Path.Combine(_dir, "in", "*.pdf"), "DestinationFilename=" + output);
             Assert.Equal(ExecutionOutcome.Success, report.Result.Outcome);
             Assert.Equal("Step has no files to process.", report.Result.Message);
             Assert.Equal("", report.Outputs["FileList"]);
@@ -88,7 +91,7 @@ namespace OBREZA.JobServer.Modules.Tests
         {
             Pdf("in/a.pdf", 1);
             string output = Path.Combine(_dir, "out.pdf");
-            var runner = new ModuleRunner(ModuleHost.Find("94226582-EFDE-44FF-8A2C-79937A7F8D9D"));
+            var runner = new ModuleRunner(ModuleHost.Find("Merge"));
             runner.SetParameter("FileSource", Path.Combine(_dir, "in", "*.pdf"));
             runner.SetParameter("DestinationFilename", output);
             runner.Module.ActivityLog.EntryAdded += e => runner.Stop();
@@ -104,13 +107,13 @@ namespace OBREZA.JobServer.Modules.Tests
         {
             string file = Pdf("doc.pdf", 2);
 
-            var report = Run("PasswordMaintenance", ("FileSource", file), ("NewUserPassword", "user1"), ("NewOwnerPassword", "owner1"));
+            var report = Run("PasswordMaintenance", "FileSource=" + file, "NewUserPassword=user1", "NewOwnerPassword=owner1");
             Assert.Equal("1 source file(s), 1 changed", report.Result.Message);
             Assert.Throws<PdfReaderException>(() => PageCount(file));
             Assert.Equal(2, PageCount(file, "user1"));
             Assert.Contains(file, report.Outputs["FileList"]);
 
-            report = Run("PasswordMaintenance", ("FileSource", file), ("OpenPassword", "owner1"));
+            report = Run("PasswordMaintenance", "FileSource=" + file, "OpenPassword=owner1");
             Assert.Equal(ExecutionOutcome.Success, report.Result.Outcome);
             Assert.Equal(2, PageCount(file));
         }
@@ -118,7 +121,7 @@ namespace OBREZA.JobServer.Modules.Tests
         [Fact]
         public void PasswordMaintenanceWithoutAnyPasswordFails()
         {
-            var report = Run("PasswordMaintenance", ("FileSource", Pdf("doc.pdf", 1)));
+            var report = Run("PasswordMaintenance", "FileSource=" + Pdf("doc.pdf", 1));
             Assert.Equal(ExecutionOutcome.Fail, report.Result.Outcome);
             Assert.Equal("One or more parameters are incorrect.", report.Result.Message);
             Assert.Equal("At least one of the parameters for password is required.", report.Log.Single().Title);

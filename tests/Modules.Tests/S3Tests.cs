@@ -13,8 +13,6 @@ using OBREZA.JobServer.Abstract;
 using OBREZA.JobServer.Plugin;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace OBREZA.JobServer.Modules.Tests
 {
     /// <summary>
@@ -88,14 +86,6 @@ namespace OBREZA.JobServer.Modules.Tests
 
         public void Dispose() => Directory.Delete(_dir, true);
 
-        private ModuleRunReport Run(string module, params string[] parameters)
-        {
-            var runner = new ModuleRunner(ModuleHost.Find(module));
-            foreach (var group in parameters.Select(p => p.Split(new[] { '=' }, 2)).GroupBy(p => p[0]))
-                runner.SetParameter(group.Key, string.Join("\n", group.Select(p => p[1])));
-            return runner.Run();
-        }
-
         private void Put(params string[] keys)
         {
             foreach (var key in keys)
@@ -122,13 +112,13 @@ namespace OBREZA.JobServer.Modules.Tests
             Local("src/sub/c.txt", "ccc");
             string lines = "FileSource=" + Path.Combine(_dir, "src", "*.txt");
 
-            var report = Run("FileCopyMoveToS3", Connection, "Bucket=" + _bucket, lines, "FileSource=" + Path.Combine(_dir, "src", "sub", "*.txt"),
+            var report = PdfTests.Run("FileCopyMoveToS3", Connection, "Bucket=" + _bucket, lines, "FileSource=" + Path.Combine(_dir, "src", "sub", "*.txt"),
                 "FileRootFolder=/up", "ReplicateSubfolders=True");
             Assert.Equal("Uploaded 3 files to remote.", report.Result.Message);
             Assert.Equal(new[] { "up/a.txt", "up/b.txt", "up/sub/c.txt" }, Keys());
 
             File.WriteAllText(b, "bbbb");
-            report = Run("FileCopyMoveToS3", Connection, "Bucket=" + _bucket, lines, "FileRootFolder=up", "IgnoreIfSameSize=True", "Action=Move");
+            report = PdfTests.Run("FileCopyMoveToS3", Connection, "Bucket=" + _bucket, lines, "FileRootFolder=up", "IgnoreIfSameSize=True", "Action=Move");
             Assert.Equal(ExecutionOutcome.Success, report.Result.Outcome);
             Assert.Contains(report.Log, e => e.Title == "Skipping file with same size: " + a);
             Assert.True(File.Exists(a));
@@ -142,7 +132,7 @@ namespace OBREZA.JobServer.Modules.Tests
             Put("in/a.txt", "in/b.txt", "in/sub/c.txt");
             string dest = Path.Combine(_dir, "dest");
 
-            var report = Run("FileCopyMoveFromS3", Connection, "Bucket=" + _bucket, "FileSource=in/*.txt", "FileSource=in/sub/c.txt",
+            var report = PdfTests.Run("FileCopyMoveFromS3", Connection, "Bucket=" + _bucket, "FileSource=in/*.txt", "FileSource=in/sub/c.txt",
                 "DestinationFolder=" + dest, "ReplicateSubfolders=True");
             Assert.Equal("Downloaded 3 files from remote.", report.Result.Message);
             Assert.Equal("body of in/sub/c.txt", File.ReadAllText(Path.Combine(dest, "in", "sub", "c.txt")));
@@ -150,7 +140,7 @@ namespace OBREZA.JobServer.Modules.Tests
 
             string flat = Path.Combine(_dir, "flat");
             Local("flat/a.txt", "body of in/a.txt");
-            report = Run("FileCopyMoveFromS3", Connection, "Bucket=" + _bucket, "FileSource=in/*.txt", "DestinationFolder=" + flat,
+            report = PdfTests.Run("FileCopyMoveFromS3", Connection, "Bucket=" + _bucket, "FileSource=in/*.txt", "DestinationFolder=" + flat,
                 "IgnoreIfSameSize=True", "Action=Move");
             Assert.Equal("Moved 1 files from remote.", report.Result.Message);
             Assert.Equal("body of in/b.txt", File.ReadAllText(Path.Combine(flat, "b.txt")));
@@ -161,7 +151,7 @@ namespace OBREZA.JobServer.Modules.Tests
         public void DeleteRemovesTheListedObjects()
         {
             Put("x/1.txt", "x/2.txt", "keep.txt");
-            var report = Run("DeleteFilesFromS3", Connection, "Bucket=" + _bucket, "FileSource=x/1.txt", "FileSource=/x/2.txt");
+            var report = PdfTests.Run("DeleteFilesFromS3", Connection, "Bucket=" + _bucket, "FileSource=x/1.txt", "FileSource=/x/2.txt");
             Assert.Equal(ExecutionOutcome.Success, report.Result.Outcome);
             Assert.Equal("Deleted 2 files on remote.", report.Result.Message);
             Assert.Equal(new[] { "keep.txt" }, Keys());
@@ -173,7 +163,7 @@ namespace OBREZA.JobServer.Modules.Tests
             Put("in/a.csv", "in/b.txt", "in/sub/c.csv", "other/d.csv");
             string Found(params string[] filters)
             {
-                var report = Run("FindFilesFromS3", new[] { Connection, "Bucket=" + _bucket, "SearchFolder=in" }.Concat(filters).ToArray());
+                var report = PdfTests.Run("FindFilesFromS3", new[] { Connection, "Bucket=" + _bucket, "SearchFolder=in" }.Concat(filters).ToArray());
                 Assert.Equal(ExecutionOutcome.Success, report.Result.Outcome);
                 return report.Outputs["FileList"];
             }
@@ -193,7 +183,7 @@ namespace OBREZA.JobServer.Modules.Tests
             foreach (var (choice, outcome, stopJob) in new[] { ("ContinueJob", ExecutionOutcome.Success, false),
                 ("StopJobWithFailure", ExecutionOutcome.Failure, true), ("StopJobWithSuccess", ExecutionOutcome.Success, true) })
             {
-                var report = Run("FindFilesFromS3", Connection, "Bucket=" + _bucket, "SearchFolder=none", "NoFilesFoundOutcome=" + choice);
+                var report = PdfTests.Run("FindFilesFromS3", Connection, "Bucket=" + _bucket, "SearchFolder=none", "NoFilesFoundOutcome=" + choice);
                 Assert.Equal(outcome, report.Result.Outcome);
                 Assert.Equal(stopJob, report.Result.StopJob);
                 Assert.Equal("0", report.Outputs["NumberOfFilesFound"]);
@@ -209,12 +199,12 @@ namespace OBREZA.JobServer.Modules.Tests
                 ("Connection=AccessKey=test", _bucket, "must contain a valid AWS S3 secret key."),
                 (Connection, "", "must contain a valid AWS S3 bucket.") })
             {
-                var report = Run("FindFilesFromS3", connection, "Bucket=" + bucket);
+                var report = PdfTests.Run("FindFilesFromS3", connection, "Bucket=" + bucket);
                 Assert.Equal("One or more parameters are incorrect.", report.Result.Message);
                 Assert.EndsWith(error, report.Log.Single().Text);
             }
 
-            var missing = Run("FindFilesFromS3", Connection, "Bucket=no-such-bucket");
+            var missing = PdfTests.Run("FindFilesFromS3", Connection, "Bucket=no-such-bucket");
             Assert.Equal(ExecutionOutcome.Failure, missing.Result.Outcome);
             Assert.Equal("Step failed; an error occurred.", missing.Result.Message);
             Assert.Contains("The specified bucket does not exist", missing.Log.Single().Text);

@@ -43,19 +43,19 @@ namespace OBREZA.JobServer.Modules.Tests
             Directory.CreateDirectory(outFolder);
             Shell("chmod", "777 " + outFolder);
 
-            var report = PdfTests.Run("Merge", ("FileSource", source), ("DestinationFilename", Path.Combine(outFolder, "m.pdf")),
-                ("ADConnection", "Domain=.;UserName=nobody;Password=any"));
+            var report = PdfTests.Run("Merge", "FileSource=" + source, "DestinationFilename=" + Path.Combine(outFolder, "m.pdf"),
+                "ADConnection=Domain=.;UserName=nobody;Password=any");
             Assert.Equal("1 source file(s), 1 merged", report.Result.Message);
             Assert.Contains(report.Log, e => e.Title == @"Using ADConnection with username:.\nobody");
             Assert.Equal("nobody", Shell("stat", "-c %U " + Path.Combine(outFolder, "m.pdf")));
 
-            report = PdfTests.Run("Merge", ("FileSource", source), ("DestinationFilename", Path.Combine(_dir, "m.pdf")),
-                ("ADConnection", "UserName=nobody"));
+            report = PdfTests.Run("Merge", "FileSource=" + source, "DestinationFilename=" + Path.Combine(_dir, "m.pdf"),
+                "ADConnection=UserName=nobody");
             Assert.Equal(ExecutionOutcome.Failed, report.Result.Outcome);
             Assert.False(File.Exists(Path.Combine(_dir, "m.pdf")));
 
-            report = PdfTests.Run("Merge", ("FileSource", source), ("DestinationFilename", Path.Combine(outFolder, "n.pdf")),
-                ("ADConnection", "UserName=no-such-user;Password=any"));
+            report = PdfTests.Run("Merge", "FileSource=" + source, "DestinationFilename=" + Path.Combine(outFolder, "n.pdf"),
+                "ADConnection=UserName=no-such-user;Password=any");
             Assert.Equal("Step failed; an error occurred.", report.Result.Message);
             Assert.StartsWith("Error impersonating user: ", report.Log.Last().Title);
         }
@@ -67,15 +67,15 @@ namespace OBREZA.JobServer.Modules.Tests
             File.WriteAllText(phonebook, "[Office VPN]\nPhoneNumber=vpn.example.test\nUserName=user\n");
             Environment.SetEnvironmentVariable("RAS_PHONEBOOK", phonebook);
 
-            var report = PdfTests.Run("VPN", ("VpnName", "Office VPN"));
+            var report = PdfTests.Run("VPN", "VpnName=Office VPN");
             Assert.Equal("VPN Connected successfully.", report.Result.Message);
             Assert.Contains(report.Log, e => e.Title == "Dialer state: Connected");
 
-            report = PdfTests.Run("VPN", ("VpnName", "Office VPN"), ("Action", "Disconnect"));
+            report = PdfTests.Run("VPN", "VpnName=Office VPN", "Action=Disconnect");
             Assert.Equal("VPN Disconnected successfully.", report.Result.Message);
             Assert.Contains(report.Log, e => e.Title == "Dialer state: Disconnected");
 
-            report = PdfTests.Run("VPN", ("VpnName", "Home VPN"));
+            report = PdfTests.Run("VPN", "VpnName=Home VPN");
             Assert.Equal(ExecutionOutcome.Fail, report.Result.Outcome);
             Assert.Equal("An error occurred while trying to Connect to VPN connection \"Home VPN\"", report.Outputs["ErrorMessage"]);
         }

@@ -26,13 +26,13 @@ namespace OBREZA.JobServer.Util.Backup.Tests
 
         private static string Quote(string s) => "'" + s.Replace("'", "'\\''") + "'";
 
-        internal static string RunIn(string workDir, string keys, params string[] args)
+        private string Run(string keys, params string[] args)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JSBackup.exe");
             string command = "stty cols 120 rows 40; mono " + Quote(exe) + " " + string.Join(" ", args.Select(Quote));
             var psi = new ProcessStartInfo("script", "-qec " + Quote(command) + " /dev/null")
             {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = workDir
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = _dir
             };
             using (var p = Process.Start(psi))
             {
@@ -43,8 +43,6 @@ namespace OBREZA.JobServer.Util.Backup.Tests
                 return output;
             }
         }
-
-        private string Run(string keys, params string[] args) => RunIn(_dir, keys, args);
 
         [Fact]
         public void BackupThenRestoreBringsBackTheDatabasesAndKeepsTheOldOnes()
