@@ -6,7 +6,7 @@ namespace OBREZA.JobServer.Manager.App
 {
     /// <summary>
     /// How one grid column, bound to the property Name, is shown. Null values leave the column's
-    /// own setting alone.
+    /// own setting alone. No caller sets dataType, wrap or minimumWidth to anything that shows.
     /// </summary>
     public class GridColumnSpec
     {
@@ -14,23 +14,15 @@ namespace OBREZA.JobServer.Manager.App
             bool wrap = false, int? width = null, DataGridViewAutoSizeColumnMode? autoSizeMode = null,
             DataGridViewContentAlignment? alignment = null, string toolTipText = null, int? minimumWidth = null)
         {
-            DataType = dataType;
             Name = name;
             HeaderText = headerText;
             Format = format;
             Frozen = frozen;
-            Wrap = wrap;
             Width = width;
             AutoSizeMode = autoSizeMode;
             Alignment = alignment;
             ToolTipText = toolTipText;
-            MinimumWidth = minimumWidth;
         }
-
-        /// <summary>
-        /// The type of the values the column shows.
-        /// </summary>
-        public Type DataType { get; }
 
         public string Name { get; }
 
@@ -43,8 +35,6 @@ namespace OBREZA.JobServer.Manager.App
         /// </summary>
         public bool Frozen { get; }
 
-        public bool Wrap { get; }
-
         public int? Width { get; }
 
         public DataGridViewAutoSizeColumnMode? AutoSizeMode { get; set; }
@@ -53,13 +43,10 @@ namespace OBREZA.JobServer.Manager.App
 
         public string ToolTipText { get; }
 
-        public int? MinimumWidth { get; }
-
         public void ApplyTo(DataGridViewColumn column)
         {
             column.Visible = true;
             if (HeaderText != null) column.HeaderText = HeaderText;
-            if (MinimumWidth.HasValue) column.MinimumWidth = MinimumWidth.Value;
             if (Width.HasValue)
             {
                 // A width is kept: the grid's own auto-size mode would resize the column.
@@ -70,7 +57,6 @@ namespace OBREZA.JobServer.Manager.App
             if (Alignment.HasValue) column.DefaultCellStyle.Alignment = Alignment.Value;
             if (ToolTipText != null) column.ToolTipText = ToolTipText;
             if (Format != null) column.DefaultCellStyle.Format = Format;
-            if (Wrap) column.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             if (Frozen) column.Frozen = true;
         }
     }

@@ -10,13 +10,10 @@ namespace OBREZA.JobServer.Manager.App
     /// </summary>
     public interface IValueEditor
     {
-        IValueEditorContainer ValueEditorContainer { get; set; }
         Control Control { get; }
         string Value { get; }
         void Configure(ParameterDef parameterDef, string value, List<MacroDescriptionDtoForView> macros);
         int PreferredHeight { get; }
-        bool RequiresFocusRectangle { get; }
-        bool SuppressUpDownHandling { get; }
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace OBREZA.JobServer.Manager.App
             _readOnly = readOnly;
             cboDays.PopulateWithEnumStrings<DayPattern>();
 
-            var recurrence = job.Recurrence ?? new Recurrence();
+            var recurrence = job.Recurrence;
             cboDays.SelectedItem = recurrence.DayPattern.Description();
             foreach (var chk in chkDays)
             {

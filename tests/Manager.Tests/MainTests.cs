@@ -208,9 +208,9 @@ namespace Manager.Tests
             List<Parameter> started = null;
             _ui.Expect<dlgStartJob>(d =>
             {
-                var grid = (DataGridView)d.Controls["gridParameters"];
-                Assert.Equal("/tmp/in", grid.Rows[0].Cells[1].Value);
-                grid.Rows[0].Cells[1].Value = "/tmp/other";
+                var folder = Ui.All(d).OfType<StringEditor>().Single(x => x._parameterDef.Name == "Folder");
+                Assert.Equal("/tmp/in", folder.Text);
+                folder.Text = "/tmp/other";
                 started = d.Parameters;
                 Ui.Click(d, "Start");
             });
@@ -336,8 +336,7 @@ namespace Manager.Tests
             Select(Environment.MachineName);
             void Fill(dlgStartModule d, string name, string value)
             {
-                var grid = (DataGridView)d.Controls["gridParameters"];
-                grid.Rows.Cast<DataGridViewRow>().First(r => ((string)r.Cells[0].Value).StartsWith(name)).Cells[1].Value = value;
+                Ui.All(d).OfType<StringEditor>().Single(x => x._parameterDef.Caption == name).Text = value;
             }
             _ui.Expect<dlgStartModule>(d =>
                 {

@@ -17,7 +17,6 @@ namespace OBREZA.JobServer.Manager.App.Controls
             Items.AddRange(choices.Cast<object>().ToArray());
         }
 
-        public IValueEditorContainer ValueEditorContainer { get; set; }
         public Control Control => this;
         public string Value => Text;
 
@@ -25,8 +24,5 @@ namespace OBREZA.JobServer.Manager.App.Controls
         {
             Text = value;
         }
-
-        public bool RequiresFocusRectangle => false;
-        public bool SuppressUpDownHandling => true;
     }
 }

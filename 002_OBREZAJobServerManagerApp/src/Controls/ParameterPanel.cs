@@ -23,7 +23,7 @@ namespace OBREZA.JobServer.Manager.App.Controls
         /// <summary>
         /// The editor's parent: focusing it focuses the editor.
         /// </summary>
-        private class EditorHost : Panel, IValueEditorContainer
+        private class EditorHost : Panel
         {
             protected override void OnGotFocus(EventArgs e)
             {
@@ -74,7 +74,6 @@ namespace OBREZA.JobServer.Manager.App.Controls
                     : def.ConnectionType != null ? new ChoiceEditor(connections?[def.ConnectionType] ?? Enumerable.Empty<string>())
                     : (IValueEditor)new StringEditor() { BorderStyle = BorderStyle.FixedSingle };
 
-                editor.ValueEditorContainer = host;
                 editor.Configure(def, values?.FirstOrDefault(x => x.Name == def.Name)?.Value ?? def.DefaultValue ?? string.Empty, macros);
                 editor.Control.Font = Font;
                 editor.Control.Enabled = !readOnly;
@@ -115,5 +114,14 @@ namespace OBREZA.JobServer.Manager.App.Controls
             result.AddRange(_editors.Select(x => new Parameter() { Name = x.Key.Name, Value = x.Value.Value }));
             return result;
         }
-    }
+    
+        /// <summary>
+        /// The caption of the first required parameter left empty; null when there is none.
+        /// </summary>
+        public string FirstMissingRequired()
+        {
+            return _editors.Where(x => x.Key.IsRequired && string.IsNullOrWhiteSpace(x.Value.Value))
+                .Select(x => x.Key.Caption ?? x.Key.Name).FirstOrDefault();
+        }
+}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -87,6 +88,15 @@ namespace OBREZA.JobServer.Manager.App.Forms
             var textBox = new TextBox { Name = name, Location = new Point(x, y), Width = width };
             Controls.Add(textBox);
             return textBox;
+        }
+
+        /// <summary>
+        /// A dialog whose data could not be read closes as soon as it is shown.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (!OkToShow) Close();
         }
 
         /// <summary>

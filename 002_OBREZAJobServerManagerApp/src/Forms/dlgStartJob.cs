@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
+using OBREZA.JobServer.Manager.App.Controls;
 using OBREZA.JobServer.Model;
 
 namespace OBREZA.JobServer.Manager.App.Forms
@@ -11,7 +13,9 @@ namespace OBREZA.JobServer.Manager.App.Forms
     /// </summary>
     public class dlgStartJob : DialogBase
     {
-        private readonly ParameterGrid gridParameters;
+        private readonly ParameterPanel pnlParameters;
+
+        private readonly List<ParameterDef> _paramDefs;
 
         public dlgStartJob(OBREZA.JobServer.Api.JobServer jobServer, long jobId, List<ParameterDef> paramDefs)
             : base(jobServer)
@@ -32,19 +36,28 @@ namespace OBREZA.JobServer.Manager.App.Forms
                 return;
             }
             AddLabel("Start the job \"" + job.Name + "\" now with these parameter values:", 12, 12);
-            gridParameters = new ParameterGrid { Name = "gridParameters", Location = new Point(12, 38), Size = new Size(456, 170) };
-            gridParameters.SetDefinitions(paramDefs);
-            Controls.Add(gridParameters);
+            pnlParameters = new ParameterPanel { Name = "pnlParameters", BorderStyle = BorderStyle.FixedSingle, Location = new Point(12, 38), Size = new Size(456, 170) };
+            Controls.Add(pnlParameters);
+            _paramDefs = paramDefs;
             SetClientSize(480, 260);
         }
 
         public override string FormEntityCaption => "Job";
 
-        public List<Parameter> Parameters => gridParameters?.Values ?? new List<Parameter>();
+        /// <summary>
+        /// The editors are made once the dialog is laid out, so that each knows its width.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            pnlParameters?.ShowParameters(_paramDefs, null, Program.ServerConnections.frmMain?.GetMacrosForJobServer(_jobServer), null, false);
+        }
+
+        public List<Parameter> Parameters => pnlParameters?.GetParameters() ?? new List<Parameter>();
 
         protected override bool Accept()
         {
-            var missing = gridParameters?.FirstMissingRequired();
+            var missing = pnlParameters?.FirstMissingRequired();
             if (missing != null)
             {
                 Utils.ShowError("Enter a value for \"" + missing + "\".", Text);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using OBREZA.JobServer.Manager.App.Controls;
 using OBREZA.JobServer.Model;
 
 namespace OBREZA.JobServer.Manager.App.Forms
@@ -17,7 +18,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
 
         private readonly Label lblDescription;
 
-        private readonly ParameterGrid gridParameters;
+        private readonly ParameterPanel pnlParameters;
 
         private readonly List<ModuleDtoForView> _modules = new List<ModuleDtoForView>();
 
@@ -31,13 +32,17 @@ namespace OBREZA.JobServer.Manager.App.Forms
             Controls.Add(cboModule);
             lblDescription = AddLabel("", 12, 45, 456);
             lblDescription.Height = 36;
-            gridParameters = new ParameterGrid { Name = "gridParameters", Location = new Point(12, 85), Size = new Size(456, 190) };
-            Controls.Add(gridParameters);
+            pnlParameters = new ParameterPanel { Name = "pnlParameters", BorderStyle = BorderStyle.FixedSingle, Location = new Point(12, 85), Size = new Size(456, 190) };
+            Controls.Add(pnlParameters);
             SetClientSize(480, 330);
 
+            List<MacroDescriptionDtoForView> macros = null;
+            ILookup<string, string> connections = null;
             try
             {
                 _modules.AddRange(jobServer.Modules.ListAll().OrderBy(x => x.FormatCaption()));
+                macros = Program.ServerConnections.frmMain?.GetMacrosForJobServer(jobServer);
+                connections = ParameterPanel.ConnectionNamesByType(jobServer);
             }
             catch (Exception ex)
             {
@@ -47,7 +52,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
             cboModule.SelectedIndexChanged += (sender, e) =>
             {
                 lblDescription.Text = SelectedModule?.Description;
-                gridParameters.SetDefinitions(SelectedModule?.ParameterDefs.Where(x => x.IsInput));
+                pnlParameters.ShowParameters(SelectedModule?.ParameterDefs.Where(x => x.IsInput), null, macros, connections, false);
             };
             if (_modules.Count > 0)
             {
@@ -61,7 +66,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
 
         public long ModuleId => SelectedModule?.Id ?? 0;
 
-        public List<Parameter> Parameters => gridParameters.Values;
+        public List<Parameter> Parameters => pnlParameters.GetParameters();
 
         protected override bool Accept()
         {
@@ -70,7 +75,7 @@ namespace OBREZA.JobServer.Manager.App.Forms
                 Utils.ShowError("Choose a module.", Text);
                 return false;
             }
-            var missing = gridParameters.FirstMissingRequired();
+            var missing = pnlParameters.FirstMissingRequired();
             if (missing != null)
             {
                 Utils.ShowError("Enter a value for \"" + missing + "\".", Text);
