@@ -160,9 +160,11 @@ namespace OBREZA.JobServer.Api
                 _failed |= failed;
                 _warned |= outcome == ExecutionOutcome.PartialSuccess || outcome == ExecutionOutcome.CompletedWithWarnings;
                 Message = report.Result?.Message ?? Message;
+                // The details list the outputs that the step was not given, so no connection or password value is logged.
+                var produced = report.Outputs.Where(o => !inputs.ContainsKey(o.Key)).ToList();
                 _s.AddLog(this, failed ? LogEntryLevel.Error : LogEntryLevel.Information, LogEntryType.Step,
                     $"Step {step.StepNumber} \"{step.Name}\" finished: {outcome}. {Message}".Trim(),
-                    report.Outputs.Count == 0 ? null : string.Join(Environment.NewLine, report.Outputs.Select(o => o.Key + " = " + o.Value)));
+                    produced.Count == 0 ? null : string.Join(Environment.NewLine, produced.Select(o => o.Key + " = " + o.Value)));
                 return !(_killed || report.Result?.StopJob == true);
             }
         }
