@@ -29,7 +29,8 @@ namespace OBREZA.JobServer.Manager.App
             lblDescription.Text = trigger.Description;
             btnOk.Enabled = !readOnly;
 
-            pnlParameters.ShowParameters(trigger.ParameterDefs.Where(x => x.IsInput), job.TriggerParameters,
+            // The editors are made once the dialog is laid out, so that each knows its width.
+            Load += (sender, e) => pnlParameters.ShowParameters(trigger.ParameterDefs.Where(x => x.IsInput), job.TriggerParameters,
                 Program.ServerConnections.frmMain?.GetMacrosForJobServer(jobServer), ParameterPanel.ConnectionNamesByType(jobServer), readOnly);
         }
 

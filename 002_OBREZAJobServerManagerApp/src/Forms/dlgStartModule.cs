@@ -54,13 +54,21 @@ namespace OBREZA.JobServer.Manager.App.Forms
                 lblDescription.Text = SelectedModule?.Description;
                 pnlParameters.ShowParameters(SelectedModule?.ParameterDefs.Where(x => x.IsInput), null, macros, connections, false);
             };
+        }
+
+        public override string FormEntityCaption => "Module";
+
+        /// <summary>
+        /// The first module's editors are made once the dialog is laid out, so that each knows its width.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
             if (_modules.Count > 0)
             {
                 cboModule.SelectedIndex = 0;
             }
         }
-
-        public override string FormEntityCaption => "Module";
 
         private ModuleDtoForView SelectedModule => cboModule.SelectedIndex >= 0 ? _modules[cboModule.SelectedIndex] : null;
 
