@@ -114,7 +114,7 @@ namespace OBREZA.JobServer.Manager.App.Controls
             result.AddRange(_editors.Select(x => new Parameter() { Name = x.Key.Name, Value = x.Value.Value }));
             return result;
         }
-    
+
         /// <summary>
         /// The caption of the first required parameter left empty; null when there is none.
         /// </summary>
@@ -123,5 +123,5 @@ namespace OBREZA.JobServer.Manager.App.Controls
             return _editors.Where(x => x.Key.IsRequired && string.IsNullOrWhiteSpace(x.Value.Value))
                 .Select(x => x.Key.Caption ?? x.Key.Name).FirstOrDefault();
         }
-}
+    }
 }
