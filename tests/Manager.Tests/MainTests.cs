@@ -117,6 +117,9 @@ namespace Manager.Tests
         /// </summary>
         private static void ChooseFile(Form dialog, string path)
         {
+            // Mono's dialog opens on the Desktop when the last folder is gone, and refuses to save while
+            // its folder is missing, so the home folder is chosen first.
+            Ui.Call(Ui.All(dialog).First(c => c.Text == "Personal"), "OnClick", EventArgs.Empty);
             Ui.All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
             Ui.All(dialog).OfType<Button>().First(b => new[] { "Save", "Open" }.Contains(b.Text.Replace("&", ""))).PerformClick();
         }
