@@ -23,6 +23,7 @@ namespace OBREZA.JobServer.Util.SetupCSP
                 if (!CngKey.Exists("JSEncryption", CngProvider.MicrosoftSoftwareKeyStorageProvider))
                 {
                     CngKey key = CngKey.Create(CngAlgorithm.Rsa, "JSEncryption", new CngKeyCreationParameters { Provider = CngProvider.MicrosoftSoftwareKeyStorageProvider, KeyUsage = CngKeyUsages.AllUsages });
+                    key.Dispose();
 
                     Console.WriteLine("Key created successfully.");
                 }
@@ -45,11 +46,12 @@ namespace OBREZA.JobServer.Util.SetupCSP
                     var keyFile = Path.Combine(machineKeyPath, rsa.CspKeyContainerInfo.UniqueKeyContainerName);
 
                     // The asterisk makes icacls read S-1-5-32-544 as the built-in Administrators
-                    // SID. The path is quoted so that spaces keep it a single argument.
+                    // SID; no other account is granted access to the private key. The path is
+                    // quoted so that spaces keep it a single argument.
                     var processStartInfo = new ProcessStartInfo
                     {
                         FileName = "icacls",
-                        Arguments = $"\"{keyFile}\" /grant *S-1-5-32-544:F /grant Everyone:R",
+                        Arguments = $"\"{keyFile}\" /grant *S-1-5-32-544:F",
                         RedirectStandardOutput = true,
                         UseShellExecute = false,
                         CreateNoWindow = true
