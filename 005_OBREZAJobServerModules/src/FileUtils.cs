@@ -46,9 +46,8 @@ namespace OBREZA.JobServer.Modules
       // Check against array
       foreach (string e in extensions)
       {
-        // Both sides are lowercased but the dot is not added, so extensions must be given with a
-        // leading '.' to match.
-        if (e.ToLower() == ext)
+        // Both sides are lowercased, and the dot is added where the extension is given without it.
+        if (("." + e.TrimStart('.')).ToLower() == ext)
         {
           foundMatch = true;
           break;
@@ -69,8 +68,8 @@ namespace OBREZA.JobServer.Modules
     /// <returns>Relative Path</returns>
     public static string GetDeltaPath(string basePath, string comparePath)
     {
-      // This is a plain substring test, not a prefix test, and it is case-sensitive.
-      if (comparePath.Contains(basePath) == false)
+      // The compare path must start with the base path's whole folder names; the test is case-sensitive.
+      if ((comparePath + Path.DirectorySeparatorChar).StartsWith(basePath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar) == false)
       {
         throw new System.Exception("The comparative path is not a subset of the base path.");
       }
@@ -355,7 +354,7 @@ namespace OBREZA.JobServer.Modules
           foreach (var group in fileGroups.Groups)
           {
             // If the group path revolves around, or is a child of this folder, then it's in-use and should not be deleted
-            if (group.Path.Contains(subdir.FullName))
+            if ((group.Path + Path.DirectorySeparatorChar).StartsWith(subdir.FullName + Path.DirectorySeparatorChar))
             {
               foundMatch = true;
               break;
@@ -368,9 +367,10 @@ namespace OBREZA.JobServer.Modules
           }
           RemoveEmptySubdirectories(subdir.FullName);
           var dir = new DirectoryInfo(subdir.FullName);
-          // Unlike RemoveEmptySubdirectories, this deletes the folder without an emptiness check;
-          // a non-empty folder throws and the catch ends the whole loop.
-          dir.Delete();
+          // As in RemoveEmptySubdirectories, a folder that still holds files is kept, so the loop
+          // goes on with the next folder.
+          if (IsDirectoryEmpty(dir.FullName) == true)
+            dir.Delete();
         }
       }
       catch (Exception)

@@ -121,10 +121,10 @@ namespace OBREZA.JobServer.Modules
         converted = converted.Replace(invalidPathChars[i], '_');
       }
 
-      // There were some paths that had slash-slash issues. Attempt to resolve this by replacing double underscores that resulted from replacement of slash-slash.
-      while (converted.Contains("__"))
+      // There were some paths that had slash-slash issues. Attempt to resolve this by replacing double backslashes that resulted from replacement of slash-slash (a leading UNC "\\" stays).
+      while (converted.LastIndexOf(@"\\") > 0)
       {
-        converted = converted.Replace("__", "_");
+        converted = converted.Remove(converted.LastIndexOf(@"\\"), 1);
       }
 
       return converted;
@@ -159,8 +159,8 @@ namespace OBREZA.JobServer.Modules
       basePath = basePath ?? "";
       comparePath = comparePath ?? "";
 
-      // Early exit if the comparison path doesn't contain the base path.
-      if (comparePath.Contains(basePath) == false)
+      // Early exit if the comparison path doesn't start with the base path.
+      if (comparePath.StartsWith(basePath) == false)
       {
         // Unlike the filesystem version, a compare path outside the base gives an empty string
         // instead of throwing.
@@ -274,17 +274,12 @@ namespace OBREZA.JobServer.Modules
 
         if (path.Length == 0)
           path = info.DirectoryName;
-        else if (info.DirectoryName.Length > path.Length)
+        else
         {
-          // Determine if the directory contains the current path, if not, skip this entry.
-          if (info.DirectoryName.Contains(path) == false)
-            continue;
-        }
-        else if (info.DirectoryName.Length < path.Length)
-        {
-          // Check if the new path is contained, and set it to the new shorter path
-          if (path.Contains(info.DirectoryName) == true)
-            path = info.DirectoryName;
+          // Walk up from the current path until it holds this file's directory, so files in sibling
+          // directories give their shared parent.
+          while (path.Length > 0 && (info.DirectoryName + Path.DirectorySeparatorChar).StartsWith(path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar) == false)
+            path = Path.GetDirectoryName(path) ?? string.Empty;
         }
       }
       return path;

@@ -129,7 +129,7 @@ namespace OBREZA.JobServer.Modules.PDF
                     (
                         string.IsNullOrEmpty(OpenPassword) &&
                         string.IsNullOrEmpty(NewUserPassword) &&
-                        string.IsNullOrWhiteSpace(NewOwnerPassword)
+                        string.IsNullOrEmpty(NewOwnerPassword)
                     )
                 {
                     FileList = processedFileGroups.ToJsonList();
