@@ -152,6 +152,7 @@ namespace OBREZA.JobServer.Modules
 				}
 				// The fields are reset so that a second Dispose call does nothing.
 				_context = null;
+				_identity?.Dispose();
 
 				// revert login process if required
 				if (_token != IntPtr.Zero)
