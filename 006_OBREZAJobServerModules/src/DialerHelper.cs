@@ -121,7 +121,14 @@ namespace OBREZA.JobServer.Modules
                                             null, out _hasConn);
 
             if (result != SUCCESS)
+            {
+                // A failed dial can still hand back a handle, which is hung up so that nothing
+                // stays allocated.
+                if (_hasConn != IntPtr.Zero)
+                    RasHangUp(_hasConn);
+                _hasConn = IntPtr.Zero;
                 throw new Exception($"Unable to connect: Error code {result.ToString()} returned.");
+            }
 
 
             // Check if RasConnect object is valid? 
