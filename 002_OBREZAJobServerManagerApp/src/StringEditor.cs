@@ -10,7 +10,7 @@ namespace OBREZA.JobServer.Manager.App
 {
     /// <summary>
     /// TextBox for one job parameter. When line breaks are allowed, or wrapping is allowed and the
-    /// text is wider than the box, editing moves to a pop-up multiline editor.
+    /// text is wider than the box, editing moves to a pop-up editor, multiline but for a password.
     /// </summary>
     public class StringEditor : TextBox, IValueEditor
     {
@@ -131,7 +131,9 @@ namespace OBREZA.JobServer.Manager.App
 
                 _editor = new TextBox()
                 {
-                    Multiline = true,
+                    // A password stays on one masked line, as in this box.
+                    Multiline = !_parameterDef.IsPassword,
+                    PasswordChar = this.PasswordChar,
                     AcceptsReturn = _parameterDef?.AllowLineBreak ?? true,
                     AcceptsTab = true,
                     ScrollBars = ScrollBars.Vertical,

@@ -133,16 +133,25 @@ namespace Manager.Tests
             var grid = Get<DataGridViewEx>(editor, "gridSteps");
 
             // A step needs a module; the required destination is left empty at first.
+            var masked = false;
             Answer<dlgJobStep>(ClickOk);
             AnswerMessageBox(DialogResult.OK);
             Answer<dlgJobStep>(d =>
             {
                 var module = Get<ComboBox>(d, "cboModule");
+                // A password shows masked, also in the pop-up that a long one opens.
+                module.SelectedItem = module.Items.Cast<ComboBoxItem>().Single(x => x.Text == "[PDF] Password Maintenance");
+                Value(d, "NewUserPassword").Text = new string('p', 100);
+                Application.DoEvents();
+                var popup = All(Application.OpenForms.Cast<Form>().Last()).OfType<TextBox>().Single();
+                masked = popup.PasswordChar == '*' && !popup.Multiline;
+                Ui.Call(popup, "OnKeyDown", new KeyEventArgs(Keys.Escape));
                 module.SelectedItem = module.Items.Cast<ComboBoxItem>().Single(x => x.Text == "[PDF] Merge");
                 Value(d, "FileSource").Text = "/tmp/a.pdf";
                 ClickOk(d);
             });
             Click(editor, "tsbStepNew");
+            Assert.True(masked);
 
             var errors = Item<ToolStripDropDownButton>(editor, "tsbdErrors");
             Assert.True(errors.Visible);
