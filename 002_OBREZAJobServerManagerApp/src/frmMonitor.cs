@@ -487,9 +487,9 @@ namespace OBREZA.JobServer.Manager.App
 
                 if (session.Status == ExecutionStatus.Queued)
                 {
-                    if (session.QueuedDate.HasValue)
+                    if (s.QueuedDate.HasValue)
                     {
-                        var ts = DateTime.Now - session.QueuedDate.Value;
+                        var ts = DateTime.Now - s.QueuedDate.Value;
                         if (longestPendingStart < ts)
                         {
                             longestPendingStart = ts;
@@ -820,6 +820,9 @@ namespace OBREZA.JobServer.Manager.App
             }
             public MySession(SessionDto s, int timezoneOffset)
             {
+                // The server's times are moved from its time zone into this machine's, the one
+                // the grid shows and DateTime.Now counts in.
+                var shift = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes - timezoneOffset;
                 SessionDto = s;
                 SessionGuid = s.SessionGuid;
                 StatusAndOutcome = s.JobStatusAndOutcome;
@@ -827,10 +830,10 @@ namespace OBREZA.JobServer.Manager.App
                 JobName = s.JobName;
                 StepName = s.StepName;
                 ModuleName = s.ModuleName;
-                QueuedDate = s.QueuedDate;
+                QueuedDate = s.QueuedDate?.AddMinutes(shift);
                 ElapsedTime = s.ElapsedTime;
-                StartDate = s.StartDate;
-                EndDate = s.EndDate;
+                StartDate = s.StartDate?.AddMinutes(shift);
+                EndDate = s.EndDate?.AddMinutes(shift);
                 // Display text such as "3/7" for step 3 of 7.
                 StepXofY = $"{s.Step}/{s.TotalSteps}";
                 Message = s.Message;

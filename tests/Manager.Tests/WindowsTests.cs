@@ -252,6 +252,14 @@ namespace Manager.Tests
                 Ui.Call(monitor, "tsbRefresh_ButtonClick", null, EventArgs.Empty);
                 WaitFor(() => Rows(grid).Count(s => s.JobName == "Quick " + _tag) == 2);
 
+                // The times of a server an hour east show in this machine's time.
+                var info = _js.GetInfo();
+                info.TimeZoneOffset += 60;
+                Ui.Set(monitor, "_serverInfo", new ServerInfoEx(info, "localhost"));
+                Ui.Call(monitor, "tsbRefresh_ButtonClick", null, EventArgs.Empty);
+                var queued = _js.Sessions.ListAll().First(s => s.DefinitionId == quick).QueuedDate.Value;
+                WaitFor(() => Rows(grid).Any(s => s.QueuedDate == queued.AddHours(-1)));
+
                 var slowRow = Rows(grid).Single(s => s.JobName == "Slow " + _tag);
                 grid.SetSelectedItem<frmMonitor.MySession>(s => s.SessionGuid == slowRow.SessionGuid);
                 _ui.Answer("Stop Job Session", "Yes");
