@@ -101,6 +101,7 @@ namespace OBREZA.JobServer.Manager.App
         }
         protected override void OnTextChanged(EventArgs e)
         {
+            base.OnTextChanged(e);
             if (_parameterDef == null) return;
             // Also stops the commit in CommitAndClose from reopening the pop-up, because Text is
             // assigned there while _popupForm is still set.

@@ -134,13 +134,16 @@ namespace Manager.Tests
 
             // A step needs a module; the required destination is left empty at first.
             var masked = false;
+            var changes = 0;
             Answer<dlgJobStep>(ClickOk);
             AnswerMessageBox(DialogResult.OK);
             Answer<dlgJobStep>(d =>
             {
                 var module = Get<ComboBox>(d, "cboModule");
-                // A password shows masked, also in the pop-up that a long one opens.
+                // A password shows masked, also in the pop-up that a long one opens; the editor
+                // tells of the change.
                 module.SelectedItem = module.Items.Cast<ComboBoxItem>().Single(x => x.Text == "[PDF] Password Maintenance");
+                Value(d, "NewUserPassword").TextChanged += (s, e) => changes++;
                 Value(d, "NewUserPassword").Text = new string('p', 100);
                 Application.DoEvents();
                 var popup = All(Application.OpenForms.Cast<Form>().Last()).OfType<TextBox>().Single();
@@ -152,6 +155,7 @@ namespace Manager.Tests
             });
             Click(editor, "tsbStepNew");
             Assert.True(masked);
+            Assert.Equal(1, changes);
 
             var errors = Item<ToolStripDropDownButton>(editor, "tsbdErrors");
             Assert.True(errors.Visible);
