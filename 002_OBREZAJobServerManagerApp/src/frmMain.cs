@@ -2678,7 +2678,7 @@ namespace OBREZA.JobServer.Manager.App
             form.MinimizeBox = false;
             form.MaximizeBox = false;
             form.AcceptButton = button1Btn;
-            form.CancelButton = button2Btn;
+            form.CancelButton = button3 != null ? button3Btn : button2Btn;
 
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
