@@ -1061,7 +1061,7 @@ namespace OBREZA.JobServer.Manager.App
                     lblRecurDesc.Text = dlg.Recurrence.Description();
                     UpdateControls();
                 }
-                else if (!_isEditMode && existingRecurrence == null)
+                else if (existingRecurrence == null)
                 {
                     _editModel.Recurrence = null;
                     cboTrigger.SelectedIndex = NONE_INDEX;
