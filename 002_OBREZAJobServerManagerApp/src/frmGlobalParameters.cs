@@ -227,7 +227,11 @@ namespace OBREZA.JobServer.Manager.App
                     using (var dlg = new dlgGlobalParameterEdit(_jobServer, _gridData, jobServerEntity))
                     {
                         if (dlg.ShowDialog(this) == DialogResult.OK)
+                        {
                             ResetGridData(dlg.ResultDto);
+
+                            Program.ServerConnections.Updated(_jobServer);
+                        }
 
                         // A fatal error in the dialog closes this window even if the dialog
                         // returned OK.
