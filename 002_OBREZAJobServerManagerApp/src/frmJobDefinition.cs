@@ -1732,11 +1732,11 @@ namespace OBREZA.JobServer.Manager.App
                 else
                 {
                     var steps = _editModel.Steps.Select((x) => new DisplayStep(x, _modules)).ToList();
-                    // Step numbers are 1-based, so an error on step 3 opens index 2 of Steps in
-                    // stored order, which is not sorted the way the grid is.
-                    var index = (err.StepNumber - 1);
+                    // The step is found by its number, since Steps in stored order is not sorted
+                    // the way the grid is.
+                    var index = steps.FindIndex(x => x.StepNumber == err.StepNumber);
 
-                    if (index < steps.Count)
+                    if (index >= 0)
                     {
                         EditStep(steps[index]);
                     }
