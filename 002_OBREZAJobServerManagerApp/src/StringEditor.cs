@@ -75,6 +75,7 @@ namespace OBREZA.JobServer.Manager.App
         }
         protected override void OnKeyDown(KeyEventArgs e)
         {
+            base.OnKeyDown(e);
             // Ctrl+3 opens the macro menu.
             if (e.KeyCode == Keys.D3 && e.Control) InsertMacro(this);
         }
