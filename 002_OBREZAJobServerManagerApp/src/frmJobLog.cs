@@ -118,7 +118,7 @@ namespace OBREZA.JobServer.Manager.App
 			{
 				pnlFilter.Visible = true;
 				// The visible panel sits on the toolbar row, to the right of the Refresh button.
-				pnlFilter.Location = new Point(100, 0);
+				pnlFilter.Location = new Point(tsbRefresh.Bounds.Right, 0);
 				pnlFilter.BringToFront();
 			}
 			else
