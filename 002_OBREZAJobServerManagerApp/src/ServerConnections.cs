@@ -357,8 +357,10 @@ namespace OBREZA.JobServer.Manager.App
         internal void EnableDisableJobs(Api.JobServer jobServer, IEnumerable<long> ids, bool enable)
         {
             // Toss the UI up:
-            var dlg = new dlgEnableDisableJobs(jobServer, ids.ToList(), enable);
-            dlg.ShowDialog();
+            using (var dlg = new dlgEnableDisableJobs(jobServer, ids.ToList(), enable))
+            {
+                dlg.ShowDialog();
+            }
 
             // Raised whatever the dialog's outcome.
             Program.ServerConnections.Updated(jobServer);
