@@ -420,6 +420,7 @@ namespace OBREZA.JobServer.Manager.App
                     }
                 }
             }
+            dlg.Dispose();
         }
 
         private bool IsConnected(Api.JobServer jobServer)
