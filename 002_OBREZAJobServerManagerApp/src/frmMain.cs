@@ -1623,7 +1623,8 @@ namespace OBREZA.JobServer.Manager.App
             Color foreColor = e.Node.ForeColor != Color.Empty ? e.Node.ForeColor : e.Node.TreeView.ForeColor;
             Color backColor = selected ? Color.LightBlue : SystemColors.Window;
 
-            e.Graphics.FillRectangle(new SolidBrush(backColor), bounds);
+            using (var brush = new SolidBrush(backColor))
+                e.Graphics.FillRectangle(brush, bounds);
             TextRenderer.DrawText(e.Graphics, e.Node.Text, nodeFont, bounds, foreColor, backColor, flags);
 
             if (selected)
