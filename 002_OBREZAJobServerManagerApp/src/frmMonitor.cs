@@ -981,6 +981,8 @@ namespace OBREZA.JobServer.Manager.App
             menu.MenuItems.Add(new MenuItem("Job Log", (s, a) => { LaunchJobLog(session); }));
             menu.MenuItems.Add(new MenuItem("View History", (s, a) => { LaunchViewHistory(session); }));
             menu.Show(gridMain, gridMain.PointToClient(Cursor.Position));
+            // Disposed once the chosen item has run: Windows delivers its click after Show returns.
+            BeginInvoke(new Action(menu.Dispose));
         }
 
         private void StartJob(MySession session)
