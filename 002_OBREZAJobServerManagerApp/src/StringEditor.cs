@@ -331,6 +331,9 @@ namespace OBREZA.JobServer.Manager.App
                 // Matches the label by its first child's text against the parameter caption.
                 if (c2.Controls.Count > 0 && c2.Controls[0].Text == _parameterDef.Caption)
                 {
+                    // The label has a font of its own (ParameterLabel's or one made here); it is
+                    // replaced below and then released.
+                    var oldFont = c2.Controls[0].Font;
                     if (italicized)
                     {
                         _lastColor = ((ParameterLabel)c2).Controls[0].BackColor;
@@ -342,6 +345,7 @@ namespace OBREZA.JobServer.Manager.App
                         ((ParameterLabel) c2).Controls[0].BackColor = _lastColor;
                         ((ParameterLabel)c2).Controls[0].Font = new drawing.Font(((ParameterLabel) c2).Font, (_parameterDef.IsRequired ? drawing.FontStyle.Bold : drawing.FontStyle.Regular));
                     }
+                    oldFont.Dispose();
                 }
             }
         }
