@@ -1830,7 +1830,9 @@ namespace OBREZA.JobServer.Manager.App
                 Bitmap bm = new Bitmap(_dragNode.Bounds.Width + treeView.Indent + 15, _dragNode.Bounds.Height);
                 Graphics gg = Graphics.FromImage(bm);
                 gg.DrawImage(treeView.ImageList.Images[node.ImageIndex], 0, 0);
-                gg.DrawString(_dragNode.Text, treeView.Font, new SolidBrush(treeView.ForeColor), treeView.Indent, 1);
+                using (var brush = new SolidBrush(treeView.ForeColor))
+                    gg.DrawString(_dragNode.Text, treeView.Font, brush, treeView.Indent, 1);
+                gg.Dispose();
                 _dragImageList.Images.Add(bm);
 
                 Point p = treeView.PointToClient(Control.MousePosition);
@@ -1844,6 +1846,7 @@ namespace OBREZA.JobServer.Manager.App
                     treeView.DoDragDrop(bm, DragDropEffects.Move);
                     DragHelper.ImageList_EndDrag();
                 }
+                bm.Dispose();
             }
         }
 
