@@ -2686,6 +2686,9 @@ namespace OBREZA.JobServer.Manager.App
 
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
+            textBox.Dispose();
+            label.Font.Dispose();
             return dialogResult;
         }
 
