@@ -10,7 +10,8 @@ namespace OBREZA.JobServer.Manager.App
 {
     /// <summary>
     /// TextBox for one job parameter. When line breaks are allowed, or wrapping is allowed and the
-    /// text is wider than the box, editing moves to a pop-up editor, multiline but for a password.
+    /// text is wider than the box, editing moves to a pop-up multiline editor; a password stays in
+    /// the box, where it is masked.
     /// </summary>
     public class StringEditor : TextBox, IValueEditor
     {
@@ -126,16 +127,14 @@ namespace OBREZA.JobServer.Manager.App
             lock (this)
             {
                 // Click, Enter and TextChanged can each queue a call, so later queued calls must
-                // do nothing.
-                if (!this.Visible || _popupForm != null) return;
+                // do nothing. A multiline pop-up would show a password in clear text.
+                if (!this.Visible || _popupForm != null || _parameterDef.IsPassword) return;
 
                 if (this.FindForm() == null) return;
 
                 _editor = new TextBox()
                 {
-                    // A password stays on one masked line, as in this box.
-                    Multiline = !_parameterDef.IsPassword,
-                    PasswordChar = this.PasswordChar,
+                    Multiline = true,
                     AcceptsReturn = _parameterDef?.AllowLineBreak ?? true,
                     AcceptsTab = true,
                     ScrollBars = ScrollBars.Vertical,

@@ -140,15 +140,15 @@ namespace Manager.Tests
             Answer<dlgJobStep>(d =>
             {
                 var module = Get<ComboBox>(d, "cboModule");
-                // A password shows masked, also in the pop-up that a long one opens; the editor
-                // tells of the change.
+                // A password stays masked in its box, even one too long for it, with no pop-up
+                // that shows it in clear text; the editor tells of the change.
                 module.SelectedItem = module.Items.Cast<ComboBoxItem>().Single(x => x.Text == "[PDF] Password Maintenance");
-                Value(d, "NewUserPassword").TextChanged += (s, e) => changes++;
-                Value(d, "NewUserPassword").Text = new string('p', 100);
+                var password = Value(d, "NewUserPassword");
+                password.TextChanged += (s, e) => changes++;
+                password.Text = new string('p', 100);
                 Application.DoEvents();
-                var popup = All(Application.OpenForms.Cast<Form>().Last()).OfType<TextBox>().Single();
-                masked = popup.PasswordChar == '*' && !popup.Multiline;
-                Ui.Call(popup, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                masked = password.PasswordChar == '*' && !password.Multiline
+                    && !Application.OpenForms.Cast<Form>().Any(f => f.Text.EndsWith("tab to accept"));
                 module.SelectedItem = module.Items.Cast<ComboBoxItem>().Single(x => x.Text == "[PDF] Merge");
                 Value(d, "FileSource").Text = "/tmp/a.pdf";
                 ClickOk(d);
