@@ -148,7 +148,7 @@ namespace Manager.Tests
                 password.Text = new string('p', 100);
                 Application.DoEvents();
                 masked = password.PasswordChar == '*' && !password.Multiline
-                    && !Application.OpenForms.Cast<Form>().Any(f => f.Text.EndsWith("tab to accept"));
+                    && !Application.OpenForms.Cast<Form>().Any(f => f.Text.StartsWith(password._parameterDef.Caption + " - "));
                 module.SelectedItem = module.Items.Cast<ComboBoxItem>().Single(x => x.Text == "[PDF] Merge");
                 Value(d, "FileSource").Text = "/tmp/a.pdf";
                 ClickOk(d);
