@@ -121,7 +121,7 @@ namespace OBREZA.JobServer.Manager.App
                 var msg = "Are you sure you want to disconnect from " + (si?.RootName ?? "this server") + "?";
                 if (!prompt || Utils.UserConfirmed(msg, "Disconnect?", false))
                 {
-                    var prevMask = false;
+                    var closeRefused = false;
                     if (prompt)
                     {
                         // Every MDI child must derive from FormBase, or this cast throws.
@@ -131,13 +131,13 @@ namespace OBREZA.JobServer.Manager.App
                             {
                                 if (!f.CloseIfUserAllows())
                                 {
-                                    prevMask = true;
+                                    closeRefused = true;
                                     break;
                                 }
                             }
                         }
                     }
-                    if (!prevMask)
+                    if (!closeRefused)
                     {
                         // The server is dropped from both collections before Removed fires, so
                         // handlers already see it gone.
@@ -288,7 +288,7 @@ namespace OBREZA.JobServer.Manager.App
                 {
                     // BeginEdit hands back the lock token through ref, and CommitEdit must receive
                     // that same token. The variable is reused for each job.
-                    var me = new Guid();
+                    var lockToken = new Guid();
                     foreach (var job in existingJobsList)
                     {
                         if (dlg.DeleteJobs)
@@ -299,10 +299,10 @@ namespace OBREZA.JobServer.Manager.App
                         else
                         {
                             // Pretend it's newly imported, so that it removes the group id.
-                            var jdto = new JobDtoForAddOrUpdate(jobServer.Jobs.BeginEdit(job.Id, ref me));
+                            var jdto = new JobDtoForAddOrUpdate(jobServer.Jobs.BeginEdit(job.Id, ref lockToken));
                             // A null GroupId leaves the job ungrouped.
                             jdto.GroupId = null;
-                            jobServer.Jobs.CommitEdit(job.Id, jdto, me);
+                            jobServer.Jobs.CommitEdit(job.Id, jdto, lockToken);
                         }
                     }
                     // The group is deleted only after every job is handled. An exception from any

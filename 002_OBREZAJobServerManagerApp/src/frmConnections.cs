@@ -235,10 +235,10 @@ namespace OBREZA.JobServer.Manager.App
         }
         private void EditConnection()
         {
-            var obj = SelectedConnection();
-            if (obj != null)
+            var connection = SelectedConnection();
+            if (connection != null)
             {
-                using (var dlg = new dlgConnectionEdit(_jobServer, _gridData, obj))
+                using (var dlg = new dlgConnectionEdit(_jobServer, _gridData, connection))
                 {
                     dlg.ShowDialog(this);
                     if (dlg.DialogResult == DialogResult.OK)
@@ -276,16 +276,16 @@ namespace OBREZA.JobServer.Manager.App
         }
         private void DeleteConnection()
         {
-            var obj = SelectedConnection();
-            if (obj != null)
+            var connection = SelectedConnection();
+            if (connection != null)
             {
                 // Button2 makes "No" the default, so pressing Enter does not delete.
-                DialogResult choice = MessageBox.Show("Are you sure you want to delete \"" + obj.Name + "\"?", "Delete Connection?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                DialogResult choice = MessageBox.Show("Are you sure you want to delete \"" + connection.Name + "\"?", "Delete Connection?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                 if (choice == System.Windows.Forms.DialogResult.Yes)
                 {
                     try
                     {
-                        _jobServer.Connections.Delete(obj.Id);
+                        _jobServer.Connections.Delete(connection.Id);
                         // The index is read before the grid is rebound, so it still points at the
                         // deleted row. With 5 rows and the last (index 4) deleted, the new list
                         // has 4 rows and the clamp in ResetGridData selects index 3.
@@ -294,7 +294,7 @@ namespace OBREZA.JobServer.Manager.App
                     }
                     catch (Exception ex)
                     {
-                        if (!ex.Handle(this, ExAction.Delete, name: obj.Name))
+                        if (!ex.Handle(this, ExAction.Delete, name: connection.Name))
                             throw;
                     }
                 }

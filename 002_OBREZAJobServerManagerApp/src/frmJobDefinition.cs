@@ -747,10 +747,10 @@ namespace OBREZA.JobServer.Manager.App
             {
                 if (cell.Displayed)
                 {
-                    int wide = gridSteps.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, true).Height;
-                    int high = gridSteps.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false).Height;
+                    int clippedHeight = gridSteps.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, true).Height;
+                    int fullHeight = gridSteps.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false).Height;
 
-                    if (wide == high) return;
+                    if (clippedHeight == fullHeight) return;
                 }
             }
 

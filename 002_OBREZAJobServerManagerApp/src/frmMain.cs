@@ -885,8 +885,8 @@ namespace OBREZA.JobServer.Manager.App
             {
                 string newLine = Environment.NewLine;
                 string msg = "You are currently editing this job definition." + newLine + newLine + "Close the job definition edit window and try again.";
-                string v = "Cannot " + (enable ? "enable" : "disable") + " Job";
-                Utils.ShowError(msg, v);
+                string title = "Cannot " + (enable ? "enable" : "disable") + " Job";
+                Utils.ShowError(msg, title);
                 return;
             }
             try
@@ -1057,18 +1057,18 @@ namespace OBREZA.JobServer.Manager.App
                     if (jobOnServer != null)
                     {
                         string response = null;
-                        var dlg = CustomDialogBox("Job Server",
+                        var choice = CustomDialogBox("Job Server",
                             "Job " + job.Name + " exists on this server as " + jobOnServer.Name + ". Edit existing job and apply this import, or add as a new job?",
                             ref response,"Edit","Add","Cancel");
                         
-                        if(dlg == DialogResult.Cancel)
+                        if(choice == DialogResult.Cancel)
                         {
                             return;
                         }
 
                         // Edit opens the existing job's editor with the imported data applied.
                         // forceNewForm makes a fresh window even if another import window is open.
-                        if(dlg == DialogResult.Yes)
+                        if(choice == DialogResult.Yes)
                         {
                             LaunchMDI<frmJobDefinition>(jobServer,
                             () => new frmJobDefinition(jobServer, jobOnServer.Id, null, incomingAddJob: job), null,true);
@@ -1077,7 +1077,7 @@ namespace OBREZA.JobServer.Manager.App
 
                         // Add gives the import a new Guid so it no longer refers to the job
                         // already on the server.
-                        if (dlg == DialogResult.No)
+                        if (choice == DialogResult.No)
                         {
                             job.Guid = Guid.NewGuid();
                         }
@@ -1180,8 +1180,8 @@ namespace OBREZA.JobServer.Manager.App
                 {
                     string newLine = Environment.NewLine;
                     string msg = "You are currently editing one or more job definitions in this group." + newLine + newLine + "Close the job definition edit window(s) and try again.";
-                    string v = "Cannot " + (enable ? "enable" : "disable") + " Jobs";
-                    Utils.ShowError(msg, v);
+                    string title = "Cannot " + (enable ? "enable" : "disable") + " Jobs";
+                    Utils.ShowError(msg, title);
                     return;
                 }
             }
