@@ -216,7 +216,7 @@ namespace OBREZA.JobServer.Manager.App
             return dt.ToString("yyyy-MM-dd HH:mm:ss") + (string.IsNullOrWhiteSpace(to) ? "" : " (" + to + ")");
         }
 
-        public string MachineName(Api.JobServer jobServer)
+        public string RootName(Api.JobServer jobServer)
         {
             // GetServerInfo throws for an unknown server, so "" comes back only when RootName is
             // null.

@@ -342,7 +342,7 @@ namespace OBREZA.JobServer.Manager.App
                 {
                     _previouslyActiveNode = treeView.SelectedNode;
                     JobServer.Api.JobServer jobServer = GetTreeJobServer(_previouslyActiveNode).JobServer;
-                    tslServer.Text = Program.ServerConnections.MachineName(jobServer) + " " +
+                    tslServer.Text = Program.ServerConnections.RootName(jobServer) + " " +
                                      Program.ServerConnections.FormatTimezoneOffset(jobServer);
                 }
             }

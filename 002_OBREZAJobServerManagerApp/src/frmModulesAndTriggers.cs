@@ -140,7 +140,7 @@ namespace OBREZA.JobServer.Manager.App
             return index;
         }
 
-        private ModulesAndTriggersForUI SelectedConnection()
+        private ModulesAndTriggersForUI SelectedModuleOrTrigger()
         {
             int index = SelectedRowIndex();
             if (index < 0)
