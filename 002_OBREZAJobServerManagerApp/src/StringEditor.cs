@@ -335,14 +335,14 @@ namespace OBREZA.JobServer.Manager.App
                     var oldFont = c2.Controls[0].Font;
                     if (italicized)
                     {
-                        _lastColor = ((ParameterLabel)c2).Controls[0].BackColor;
-                        ((ParameterLabel)c2).Controls[0].BackColor = _lastColor.Darken(0.9f);
-                        ((ParameterLabel)c2).Controls[0].Font = new drawing.Font(((ParameterLabel) c2).Font, drawing.FontStyle.Italic | ( _parameterDef.IsRequired ? drawing.FontStyle.Bold : drawing.FontStyle.Regular ) );
+                        _lastColor = c2.Controls[0].BackColor;
+                        c2.Controls[0].BackColor = _lastColor.Darken(0.9f);
+                        c2.Controls[0].Font = new drawing.Font(c2.Font, drawing.FontStyle.Italic | ( _parameterDef.IsRequired ? drawing.FontStyle.Bold : drawing.FontStyle.Regular ) );
                     }
                     else
                     {
-                        ((ParameterLabel) c2).Controls[0].BackColor = _lastColor;
-                        ((ParameterLabel)c2).Controls[0].Font = new drawing.Font(((ParameterLabel) c2).Font, (_parameterDef.IsRequired ? drawing.FontStyle.Bold : drawing.FontStyle.Regular));
+                        c2.Controls[0].BackColor = _lastColor;
+                        c2.Controls[0].Font = new drawing.Font(c2.Font, (_parameterDef.IsRequired ? drawing.FontStyle.Bold : drawing.FontStyle.Regular));
                     }
                     oldFont.Dispose();
                 }

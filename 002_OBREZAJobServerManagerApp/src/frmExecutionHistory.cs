@@ -152,10 +152,8 @@ namespace OBREZA.JobServer.Manager.App
 			}
 			_columnSpecs.CreateColumnsForGrid<ExecuteHistoryDtoForUI>(gridMain);
 
-			GridDataRetriever retriever = new GridDataRetriever(this);
-
 			// Pages are fetched _filterTake (500) rows at a time.
-			_dataCache = new GridDataCache<ExecuteHistoryDtoForUI>(gridMain, retriever, _filterTake);
+			_dataCache = new GridDataCache<ExecuteHistoryDtoForUI>(gridMain, new GridDataRetriever(this), _filterTake);
 
 			// Column 1 gets the icon font; the glyph at 417, the colour at 432 and the tooltip at
 			// 448 all test index 1, so these four must move together.
@@ -253,14 +251,12 @@ namespace OBREZA.JobServer.Manager.App
 			// Widens both picker values to whole days, e.g. From 3 Mar 14:20 and To 5 Mar 09:00
 			// become 3 Mar 00:00:00 through 5 Mar 23:59:59.999. A session GUID string that is not
 			// a valid GUID makes new Guid throw FormatException.
-			OBREZA.JobServer.Api.JobHistoryFilter filter = new OBREZA.JobServer.Api.JobHistoryFilter(null, null, null)
+			return new OBREZA.JobServer.Api.JobHistoryFilter(null, null, null)
 			{
 				SessionGuid = _sessionGuid != null ? new Guid(_sessionGuid) : null as Guid?,
 				DateFrom = new DateTime(dateFrom.Year, dateFrom.Month, dateFrom.Day, 0, 0, 0),
 				DateTo = new DateTime(dateTo.Year, dateTo.Month, dateTo.Day, 23, 59, 59, 999)
 			};
-
-			return filter;
 		}
 
 		private string FilterToString(OBREZA.JobServer.Api.JobHistoryFilter f)

@@ -1133,12 +1133,11 @@ namespace OBREZA.JobServer.Manager.App
 
             if (item != null)
             {
-                var step = item;
                 // The step dialog receives the whole model, so the name and description typed so
                 // far are written into it first.
                 UpdateModelNameAndDescription();
 
-                var dlg = new dlgJobStep(_jobServer, _editModel, step);
+                var dlg = new dlgJobStep(_jobServer, _editModel, item);
 
                 if (dlg.OkToShow && dlg.ShowDialog() == DialogResult.OK)
                 {
@@ -1157,12 +1156,7 @@ namespace OBREZA.JobServer.Manager.App
 
             if (gridSteps.SelectedRows.Count > 0 && gridSteps.GetSelectedItem<DisplayStep>(out step) && step != null)
             {
-                var item = step as DisplayStep;
-
-                if (item != null)
-                {
-                    EditStep(item);
-                }
+                EditStep(step);
             }
         }
 
@@ -1365,8 +1359,7 @@ namespace OBREZA.JobServer.Manager.App
                 }
                 catch (Exception ex)
                 {
-                    bool result = ex.Handle(this, ExAction.Reload);
-                    if (!result) throw;
+                    if (!ex.Handle(this, ExAction.Reload)) throw;
                 }
 
                 UpdateControls();

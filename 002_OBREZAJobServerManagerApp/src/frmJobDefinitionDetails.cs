@@ -96,8 +96,7 @@ namespace OBREZA.JobServer.Manager.App
 
 			// Add enabled, icon column
 
-			DataGridViewTextBoxColumn c;
-			gridMain.Columns.Add(c = new DataGridViewTextBoxColumn()
+			gridMain.Columns.Add(new DataGridViewTextBoxColumn()
 			{
 				Name = nameof(MyJobDef.EnabledImage),
 				DataPropertyName = nameof(MyJobDef.EnabledImage),
@@ -110,8 +109,7 @@ namespace OBREZA.JobServer.Manager.App
 
 			// Add Job column
 
-			DataGridViewTextBoxColumn g;
-			gridMain.Columns.Add(g = new DataGridViewTextBoxColumn()
+			gridMain.Columns.Add(new DataGridViewTextBoxColumn()
 			{
 				Name = nameof(MyJobDef.GroupAndName),
 				DataPropertyName = nameof(MyJobDef.GroupAndName),
@@ -124,8 +122,7 @@ namespace OBREZA.JobServer.Manager.App
 
 			// Add Trigger column
 
-			DataGridViewTextBoxColumn h;
-			gridMain.Columns.Add(h = new DataGridViewTextBoxColumn()
+			gridMain.Columns.Add(new DataGridViewTextBoxColumn()
 			{
 				Name = nameof(MyJobDef.Trigger),
 				DataPropertyName = nameof(MyJobDef.Trigger),
@@ -138,8 +135,7 @@ namespace OBREZA.JobServer.Manager.App
 
 			// Add Last Run Date column
 
-			DataGridViewTextBoxColumn i;
-			gridMain.Columns.Add(i = new DataGridViewTextBoxColumn()
+			gridMain.Columns.Add(new DataGridViewTextBoxColumn()
 			{
 				Name = nameof(MyJobDef.LastRunDate),
 				DataPropertyName = nameof(MyJobDef.LastRunDate),
@@ -152,8 +148,7 @@ namespace OBREZA.JobServer.Manager.App
 
 			// Add Next Run Date column
 
-			DataGridViewTextBoxColumn j;
-			gridMain.Columns.Add(j = new DataGridViewTextBoxColumn()
+			gridMain.Columns.Add(new DataGridViewTextBoxColumn()
 			{
 				Name = nameof(MyJobDef.NextRunDate),
 				DataPropertyName = nameof(MyJobDef.NextRunDate),

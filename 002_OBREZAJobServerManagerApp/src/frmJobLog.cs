@@ -322,8 +322,7 @@ namespace OBREZA.JobServer.Manager.App
 			// lblIsTriggered.
 			gridMain.Columns[4].DefaultCellStyle.Font = _appFonts14.FARegular;
 			// Initialise the grid, by means of a data retriever object and a cache object.
-			var retriever = new DataRetriever(this);
-			_dataCache = new GridDataCache<LogDtoLocal>(gridMain, retriever, _filterTake);
+			_dataCache = new GridDataCache<LogDtoLocal>(gridMain, new DataRetriever(this), _filterTake);
 
 			gridMain.Refresh();
 			UpdateControls();
@@ -442,8 +441,7 @@ namespace OBREZA.JobServer.Manager.App
 			}
 			else if (IsDetailCell(e.RowIndex, e.ColumnIndex, out _))
 			{
-				var font = gridMain.DefaultCellStyle.Font;
-				e.CellStyle.Font = Program.LinkFont(font);
+				e.CellStyle.Font = Program.LinkFont(gridMain.DefaultCellStyle.Font);
 			}
 		}
 

@@ -833,8 +833,7 @@ namespace OBREZA.JobServer.Manager.App
             if (JobIsOpenForEdit(j1.Id))
             {
                 string newLine = Environment.NewLine;
-                string msg = "You are currently editing this job definition." + newLine + newLine + "Close the job definition edit window and try again.";
-                return msg;
+                return "You are currently editing this job definition." + newLine + newLine + "Close the job definition edit window and try again.";
             }
             return null;
         }

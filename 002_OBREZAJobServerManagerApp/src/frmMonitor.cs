@@ -295,8 +295,7 @@ namespace OBREZA.JobServer.Manager.App
         {
             try
             {
-                var sessions = _jobServer.Sessions.ListAll();
-                return sessions;
+                return _jobServer.Sessions.ListAll();
             }
             catch (Exception ex)
             {
@@ -322,8 +321,7 @@ namespace OBREZA.JobServer.Manager.App
                 {
                     // A malformed SessionGuid throws here and goes through the same handler as a
                     // failed Kill.
-                    var g = new Guid(session.SessionGuid);
-                    _jobServer.Sessions.Kill(g);
+                    _jobServer.Sessions.Kill(new Guid(session.SessionGuid));
                 }
                 catch (Exception ex)
                 {
@@ -439,8 +437,7 @@ namespace OBREZA.JobServer.Manager.App
                     cboJobs.Items.AddRange(jobNames.ToArray());
                     // IndexOf gives -1 for a job no longer listed, and Max turns that into 0,
                     // "<All>".
-                    var selectedIndex = Math.Max(0, (_selectedJobName == null) ? 0 : jobNames.IndexOf(_selectedJobName));
-                    cboJobs.SelectedIndex = selectedIndex;
+                    cboJobs.SelectedIndex = Math.Max(0, (_selectedJobName == null) ? 0 : jobNames.IndexOf(_selectedJobName));
                 }
             }
 
@@ -537,8 +534,7 @@ namespace OBREZA.JobServer.Manager.App
             }
             else
             {
-                var view = new SortableBindingList<MySession>(sessions);
-                gridMain.DataSource = view;
+                gridMain.DataSource = new SortableBindingList<MySession>(sessions);
 
                 // Rows are new objects after each fetch, so the sort, selection and scroll
                 // position captured in PreGridRefresh are applied again.
@@ -961,9 +957,8 @@ namespace OBREZA.JobServer.Manager.App
 
             if (e.RowIndex < 0) return;
 
-            var selectedRowIndex = e.RowIndex;
             // Uses the clicked row, which need not be the selected row.
-            if (!(gridMain.Rows[selectedRowIndex]?.DataBoundItem is MySession session)) return;
+            if (!(gridMain.Rows[e.RowIndex]?.DataBoundItem is MySession session)) return;
 
             var menu = new ContextMenu();
             // Disabled so the job name acts as a menu header.
