@@ -358,9 +358,9 @@ namespace OBREZA.JobServer.Manager.App
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            // 27 is the Escape character. KeyPreview lets the form see it first, and with no
-            // control box this is the keyboard way to close.
-            if (e.KeyChar == 27)
+            // KeyPreview lets the form see Escape first, and with no control box this is the
+            // keyboard way to close.
+            if (e.KeyChar == (char)Keys.Escape)
             {
                 Close();
                 e.Handled = true;

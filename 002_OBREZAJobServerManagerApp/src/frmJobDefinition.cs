@@ -1096,7 +1096,7 @@ namespace OBREZA.JobServer.Manager.App
         {
             // The last row cannot move down; with 3 rows only indexes 0 and 1 qualify. A null Rows
             // counts as 0.
-            return ((index >= 0) && (index < (gridSteps.Rows?.Count ?? NONE_INDEX) - 1));
+            return ((index >= 0) && (index < (gridSteps.Rows?.Count ?? 0) - 1));
         }
 
         private void SelectStepNumber(int stepNumber)
@@ -1517,14 +1517,14 @@ namespace OBREZA.JobServer.Manager.App
             base.OnResize(e);
 
             // For a new job the stats panel is hidden, and the step section moves up into its
-            // place and is resized. STATS_LOOKBACK_DAYS (30) is subtracted here as a width margin;
+            // place and is resized. 30 is subtracted here as a width margin;
             // a form 1028 wide and 714 high with the panel at y=367 gives 998 by 308. The panel's
             // Visible is false for an edited job too until the form shows, so the model decides.
             if (_editModel != null && !_isEditMode)
             {
                 pnlBottomSection.Location = pnlRunStats.Location;
 
-                int width = this.Width - STATS_LOOKBACK_DAYS;
+                int width = this.Width - 30;
                 int height = this.Height - pnlRunStats.Location.Y - 39;
 
 
@@ -1566,14 +1566,14 @@ namespace OBREZA.JobServer.Manager.App
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            // 27 is Escape and 13 is Enter, and KeyPreview lets the form see them before the
-            // focused control. Enter does not save while the steps grid has focus.
-            if (e.KeyChar == 27)
+            // KeyPreview lets the form see Escape and Enter before the focused control. Enter
+            // does not save while the steps grid has focus.
+            if (e.KeyChar == (char)Keys.Escape)
             {
                 OnCancelPressed();
                 e.Handled = true;
             }
-            else if (e.KeyChar == 13 && this.ActiveControl != gridSteps && tsbSave.Enabled)
+            else if (e.KeyChar == (char)Keys.Enter && this.ActiveControl != gridSteps && tsbSave.Enabled)
             {
                 OnSavePressed();
                 e.Handled = true;

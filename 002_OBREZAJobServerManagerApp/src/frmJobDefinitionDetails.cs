@@ -220,9 +220,9 @@ namespace OBREZA.JobServer.Manager.App
 				var ci = _settings.SortColumnIndex > 0 ? _settings.SortColumnIndex : 1;
 				var so = _settings.SortOrder;
 				var c = gridMain.Columns[ci];
-				// The value 2 matches SortOrder.Descending, because OnClosing stores the SortOrder
-				// enum as an int. Any other value sorts ascending.
-				var lsd = so == 2 ? ListSortDirection.Descending : ListSortDirection.Ascending;
+				// OnClosing stores the SortOrder enum as an int. Any value but Descending sorts
+				// ascending.
+				var lsd = so == (int)SortOrder.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending;
 				gridMain.Sort(c, lsd);
 			}
 		}

@@ -318,9 +318,9 @@ namespace OBREZA.JobServer.Manager.App
 			InitControls();
 
 			_columnSpecs.CreateColumnsForGrid<LogDtoLocal>(gridMain);
-			// Column 4 is the Level column, which shows glyphs. It needs the icon font used for
+			// The Level column shows glyphs. It needs the icon font used for
 			// lblIsTriggered.
-			gridMain.Columns[4].DefaultCellStyle.Font = _appFonts14.FARegular;
+			gridMain.Columns[LogDtoLocal.ColumnIndex_Level].DefaultCellStyle.Font = _appFonts14.FARegular;
 			// Initialise the grid, by means of a data retriever object and a cache object.
 			_dataCache = new GridDataCache<LogDtoLocal>(gridMain, new DataRetriever(this), _filterTake);
 

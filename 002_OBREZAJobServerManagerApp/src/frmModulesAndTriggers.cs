@@ -203,8 +203,8 @@ namespace OBREZA.JobServer.Manager.App
         /// </summary>
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            if (e.KeyChar == 27)
-            {   // Escape
+            if (e.KeyChar == (char)Keys.Escape)
+            {
                 Close();
                 e.Handled = true;
             }
