@@ -155,8 +155,9 @@ namespace OBREZA.JobServer.Manager.App
 			// Pages are fetched _filterTake (500) rows at a time.
 			_dataCache = new GridDataCache<ExecuteHistoryDtoForUI>(gridMain, new GridDataRetriever(this), _filterTake);
 
-			// Column 1 gets the icon font; the glyph at 417, the colour at 432 and the tooltip at
-			// 448 all test index 1, so these four must move together.
+			// Column 1 gets the icon font; the glyph in gridMain_CellFormatting, the colour in
+			// DetermineCellForeColor and the tooltip in gridMain_CellToolTipTextNeeded all test
+			// index 1, so these four must move together.
 			gridMain.Columns[1].DefaultCellStyle.Font = _appFonts.FARegular;
 
 			gridMain.Refresh();
@@ -449,7 +450,7 @@ namespace OBREZA.JobServer.Manager.App
 				{
 					if (e.ColumnIndex == 1)
 					{
-						// Shows one of two glyphs in the icon font set at 147, chosen by
+						// Shows one of two glyphs in the icon font set in InitControls, chosen by
 						// IsTriggered.
 						e.Value = data.IsTriggered ? ((char)0xF0E7).ToString() : ((char)0xF554).ToString();
 					}
