@@ -477,9 +477,9 @@ namespace OBREZA.JobServer.Modules.AWSS3
                         try
                         {
                             var objMetadata = this.S3Client.GetObjectMetadataAsync(this._bucket, key, token).Result;
-                            var sourceSize = objMetadata.ContentLength; // bytes
-                            var destInfo = new FileInfo(file);
-                            var destSize = destInfo.Length;
+                            var destSize = objMetadata.ContentLength; // bytes
+                            var sourceInfo = new FileInfo(file);
+                            var sourceSize = sourceInfo.Length;
                             if (sourceSize == destSize)
                             {
                                 this.Module.ActivityLog.Add("Skipping file with same size: " + file);
