@@ -152,8 +152,7 @@ namespace OBREZA.JobServer.Modules.AWSS3
 
                 // FileList is filled before the cancellation check, so a stopped run still reports
                 // the files that were uploaded before the stop.
-                var awsFileGroups = new AWSFileGroups(resultList, s3);
-                FileList = awsFileGroups.ToJsonList();
+                FileList = new AWSFileGroups(resultList, s3).ToJsonList();
 
                 // The null check matters because Stop can run at any moment, and the finally block
                 // clears this field once the run ends.
