@@ -84,8 +84,7 @@ namespace OBREZA.JobServer.Modules
       }
 
       // e.g. base C:\A and compare C:\A\B\C give "B\C" once the leading backslash is trimmed.
-      string relativePath = FileUtils.LTrimPath(compareDirInfo.FullName.Substring(baseDirInfo.FullName.Length, compareDirInfo.FullName.Length - baseDirInfo.FullName.Length));
-      return relativePath;
+      return FileUtils.LTrimPath(compareDirInfo.FullName.Substring(baseDirInfo.FullName.Length, compareDirInfo.FullName.Length - baseDirInfo.FullName.Length));
     }
     #endregion NEW (2019.2.23) Transient folder structure PATH utilities
 

@@ -173,9 +173,7 @@ namespace OBREZA.JobServer.Modules
         return string.Empty;
       }
 
-      string relativePath = FtpUtils.LTrimPath(comparePath.Substring(basePath.Length, comparePath.Length - basePath.Length));
-
-      return relativePath;
+      return FtpUtils.LTrimPath(comparePath.Substring(basePath.Length, comparePath.Length - basePath.Length));
     }
 
     /// <summary>
