@@ -65,7 +65,7 @@ namespace OBREZA.JobServer.Modules
         private Action<string> _stateChanged = null;
 
         // the connection pointer
-        private IntPtr _hasConn = IntPtr.Zero;
+        private IntPtr _hRasConn = IntPtr.Zero;
         #endregion
         #region Properties
 
@@ -102,11 +102,11 @@ namespace OBREZA.JobServer.Modules
             lpRasDialParams.dwSize = Marshal.SizeOf(lpRasDialParams);
             lpRasDialParams.szEntryName = _entryName;
 
-            bool password;
+            bool passwordRetrieved;
             // A null phonebook means the default system phonebook, so the entry name must match a
             // connection set up in Windows. This call fills in the stored user name, domain and,
             // if saved, the password.
-            int result = RasGetEntryDialParams(null, ref lpRasDialParams, out password);
+            int result = RasGetEntryDialParams(null, ref lpRasDialParams, out passwordRetrieved);
 
             if (result != SUCCESS)
                 throw new Exception($"Unable to retrieve connection info for \"{_entryName}\". " +
@@ -118,15 +118,15 @@ namespace OBREZA.JobServer.Modules
 
             // Win32 API -> DWORD RasDial(LPRASDIALEXTENSIONS lpRasDialExtensions, LPCTSTR lpszPhonebook, LRASDIALPARAMS lpRasDialParams, DWORD notifierType, LPVOID lpvNotifier, LPHRASCONN lphRasConn);        
             result = RasDial(ref lpRasDialExtensions, null, ref lpRasDialParams, NotifierType.NotifierSynchronous,
-                                            null, out _hasConn);
+                                            null, out _hRasConn);
 
             if (result != SUCCESS)
             {
                 // A failed dial can still hand back a handle, which is hung up so that nothing
                 // stays allocated.
-                if (_hasConn != IntPtr.Zero)
-                    RasHangUp(_hasConn);
-                _hasConn = IntPtr.Zero;
+                if (_hRasConn != IntPtr.Zero)
+                    RasHangUp(_hRasConn);
+                _hRasConn = IntPtr.Zero;
                 throw new Exception($"Unable to connect: Error code {result.ToString()} returned.");
             }
 
@@ -136,7 +136,7 @@ namespace OBREZA.JobServer.Modules
             lpRasConnStatus.dwSize = Marshal.SizeOf(lpRasConnStatus);
 
             // Win32 API -> DWORD RasGetConnectStatus(HRASCONN hrasconn, LPRASCONNSTATUS lpRasConnStatus);
-            int resultError = RasGetConnectStatus(_hasConn, ref lpRasConnStatus);
+            int resultError = RasGetConnectStatus(_hRasConn, ref lpRasConnStatus);
 
             if (resultError != SUCCESS)
                 throw new Exception($"Connection open was successful: Error code {resultError.ToString()} retrieving "
@@ -154,7 +154,7 @@ namespace OBREZA.JobServer.Modules
             // Without a handle from an earlier Connect on this instance there is nothing to hang
             // up, so a connection is opened first to get one. A Disconnect on a fresh instance
             // therefore always dials first.
-            if (_hasConn == IntPtr.Zero)
+            if (_hRasConn == IntPtr.Zero)
             {
                 // first need to connect
                 Connect();
@@ -174,7 +174,7 @@ namespace OBREZA.JobServer.Modules
                 // even if RasGetConnectStatus fails with ERROR_INVALID_HANDLE. 
 
                 // Win32 API -> DWORD WINAPI RasHangUp(_In_  HRASCONN hrasconn);
-                int resultError = RasHangUp(_hasConn);
+                int resultError = RasHangUp(_hRasConn);
 
                 if (resultError != SUCCESS)
                     throw new Exception($"Unable to disconnect: Error code {resultError.ToString()} returned.");
@@ -183,13 +183,13 @@ namespace OBREZA.JobServer.Modules
                 rasConnStatus.dwSize = Marshal.SizeOf(rasConnStatus);
 
                 //lets make sure it worked.
-                int result = RasGetConnectStatus(_hasConn, ref rasConnStatus);
+                int result = RasGetConnectStatus(_hRasConn, ref rasConnStatus);
                 // A status error of 6 (invalid handle) counts as disconnected, as does a
                 // Disconnected state. The handle is cleared so a later Disconnect dials again
                 // instead of reusing it.
                 if (result == 6 || rasConnStatus.rasconnstate == RasConnectionState.Disconnected)
                 {
-                    _hasConn = IntPtr.Zero;
+                    _hRasConn = IntPtr.Zero;
                     _stateChanged?.Invoke("Disconnected");
                     return;
                 } 
